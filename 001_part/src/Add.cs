@@ -70,7 +70,7 @@ lastDir = dir;
             dir = "//Www/C/phpdev/dyn/MUSIK";
         }
         dir = MySql3.PathTreatment(dir);
-        // A path already recorded as a dir is refused, so a refill must queue the removal first.
+        // A path already recorded as a dir is refused, so a refill must remove it first.
         if (Dir.Exists(dir)) {
             string str = "directory \"" + dir + "\" already exists";
             System.Console.WriteLine(str);
@@ -89,10 +89,13 @@ lastDir = dir;
             return all + "Add.MainDirSave returns 0 as an id\n";
         }
         sings = 0;
+        int albums = max_ids[1];
         all += SearchDir(dir, id, ref mca, ref max_ids);
         // The recursion leaves the last album open; it must be flushed here or its row is lost.
         SaveLastAlbum(ref mca, ref max_ids);
-        int albums = Dir.UpdateNumbers(id, sings);
+        albums = max_ids[1] - albums;
+        // mca[3] runs after the batches that insert the rows counted here.
+        Dir.UpdateNumbers(id, sings, albums, mca[3]);
         TimeSpan duration = DateTime.Now - ti;
         System.Console.WriteLine("\n\n\t--------\n\tfound in " + dir +
                                  "\n\t--------\n\talbums\t " + albums +
@@ -136,6 +139,8 @@ lastDir = dir;
         lastAlbum.audio = foundAudioFilesInAlbum;
         mca[1].Add(lastAlbum.Save());
         lastAlbum = null;
+        // The next scan may start in the same directory, which must open a new album again.
+        lastDir = "";
     }
     /// <summary>
     /// A directory that cannot be listed is logged and appended to the error text, and the walk

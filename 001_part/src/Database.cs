@@ -23,6 +23,9 @@ class Database {
             if (Input.Quit(str)) {
                 break;
             }
+            ArrayList al = new ArrayList();
+            al.Add(str);
+            Database.UpdateFromArrayList(al, false, true);
             break;
         }
     }
@@ -121,7 +124,9 @@ class Database {
         }
     }
     static void UpdateDir(int id) {
-        RemoveDir(true, id);
+        ArrayList al = new ArrayList();
+        al.Add(new Dir(id).path);
+        Database.UpdateFromArrayList(al, false, false);
     }
     static void UpdateDirMenu(string cmd) {
         while (cmd != di.quit[0]) {
@@ -241,13 +246,13 @@ class Database {
         maxs[2] = MySql3.Max(Mvar.db, Mvar.pw, Mvar.server, Mvar.user, "sing",  "id");
         Database.MySqlCollInit();
         foreach (string s in directories) {
-            // When refilling, the old rows are deleted in the same batch that inserts the new
-            // ones. create skips that lookup for a fresh database.
+            // When refilling, the old rows are deleted before the folder is scanned again. create
+            // skips that lookup for a fresh database.
             if (!create) {
                 int id = MySql3.Id(Mvar.db, Mvar.pw, Mvar.server, Mvar.user, "dir",
                                    "path", MySql3.PathTreatment(s));
                 if (id > 0) {
-                    Database.RemoveDirQueries(id, ref Database.mca);
+                    Database.RemoveDir(true, id);
                 }
             }
             err += Add.MainDir(s, ref Database.mca, ref maxs);

@@ -131,14 +131,9 @@ internal class Dir {
     }
 
     /// <summary>
-    /// albums is whatever MySql3.Results returns for the album query. The same value is written to
-    /// dir.albums and returned.
+    /// Queues the counts in mca, so they are written once the folder's rows are in.
     /// </summary>
-    internal static int UpdateNumbers(int id, int sings) {
-        int albums = MySql3.Results(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
-                       "SELECT id FROM album WHERE dir_id=" + id);
-        new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
-                   "UPDATE dir SET sings="+sings+",albums="+albums+" WHERE id="+id);
-        return albums;
+    internal static void UpdateNumbers(int id, int sings, int albums, MySqlCollArray mca) {
+        mca.Add("UPDATE dir SET sings="+sings+",albums="+albums+" WHERE id="+id);
     }
 }

@@ -67,13 +67,13 @@ internal class DirEditWindow: Fenster {
   }
 
   private void LevelUp_Clicked(object o, System.EventArgs ea) {
-    Start(Path.GetDirectoryName(lastPath));
+    Start(System.IO.Path.GetDirectoryName(lastPath));
   }
 
   private void Move_Clicked(object o, System.EventArgs ea) {
     // Unsaved edits in the folder entry are applied as a rename first, so the move starts from the
     // renamed path.
-    string source = Path.GetDirectoryName(lastPath) + "/" + folder.Text;
+    string source = System.IO.Path.GetDirectoryName(lastPath) + "/" + folder.Text;
     if (lastPath != source)
       Rename_Clicked(null, null);
     
@@ -99,7 +99,7 @@ internal class DirEditWindow: Fenster {
   }
   
   private void Rename_Clicked(object o, System.EventArgs ea) {
-    string dest = Path.GetDirectoryName(lastPath) + "/" + folder.Text;
+    string dest = System.IO.Path.GetDirectoryName(lastPath) + "/" + folder.Text;
     RenameFolder(lastPath, dest);
   }
 
@@ -164,7 +164,7 @@ internal class DirEditWindow: Fenster {
   }
 
   private void Update() {
-    folder.Text = Path.GetFileName(lastPath);
+    folder.Text = System.IO.Path.GetFileName(lastPath);
     
     path.Text = lastPath;
     

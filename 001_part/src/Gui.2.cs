@@ -296,7 +296,7 @@ class Gui : MiBibGtk.Fenster
 		ListsForm.Start();
 	}
 	void OnMenuMediaPlay(object o, EventArgs args) {
-		Input.Exec(di.play[0]);
+		new Player(di.play[0]);
 	}
 	void OnMenuMediaPause(object o, EventArgs args) {
 		Input.Exec(di.playpause[0]);

@@ -184,6 +184,21 @@ internal class Input {
             Play.Cmd(di.volup[0] + " " + strA[2]);
             lastCmd = cmd;
         }
+        else if (strA[1] == di.search[0]) {
+            foreach(string path in Search.Get(0, strA[2], di.sing[0], Ext.Typen.All.ToString())) {
+                Output.Text(path);
+            }
+        }
+        else if (strA[1] == di.rnd[0]) {
+            Rnd
+                rnd = new Rnd(false, false, 25, strA[2]);
+            if (rnd.alPath.Count > 0) {
+                Player.CreatePlaylistFromArrayListPath(rnd.alPath, false);
+            }
+        }
+        else if (strA[1] == di.xrename[0]) {
+            XRename(Command.ToParam(strA[2]));
+        }
         else if (strA[1] != "") {
             try {
                 Play.Cmd((int.Parse(strA[1])).ToString());
@@ -257,6 +272,20 @@ internal class Input {
             Exec(cmd);
             cmd = "";
         }
+    }
+
+    /// <summary>
+    /// Takes a folder, a text and its replacement; quotes around a part are dropped.
+    /// </summary>
+    private static void XRename(System.Collections.ArrayList al) {
+        if (al.Count != 3) {
+            show = true;
+            return;
+        }
+        RenameX
+            rx = new RenameX(true, true, true, ((string) al[0]).Trim('"'),
+                             ((string) al[1]).Trim('"'), ((string) al[2]).Trim('"'));
+        Output.Text(rx.error != "" ? rx.error : rx.log);
     }
 
     private static void StartMenu() {
@@ -524,8 +553,8 @@ internal class Lists {
     }
 
     /// <summary>
-    /// Rows arrive sorted by size, so equal sizes are adjacent. A group is written only once the
-    /// next size differs, and only if it holds two or more paths.
+    /// Rows arrive sorted by size, so equal sizes are adjacent. A group is written once the next
+    /// size differs or the rows end, and only if it holds two or more paths.
     /// </summary>
     internal static void SameSize() {
         System.Collections.ArrayList
@@ -545,20 +574,25 @@ internal class Lists {
             double
                 this_size = (double) mySql.r["size"];
             if (this_size != previous_size) {
-                if (al.Count > 1) {
-                    Log.Add(log, previous_size.ToString());
-                    foreach(string path in al) {
-                        Log.Add(log, path);
-                    }
-                    Log.Add(log, "");
-                }
+                SameSizeLog(log, previous_size, al);
                 previous_size = this_size;
                 al = new System.Collections.ArrayList();
             }
             al.Add(mySql.r["path"]);
         }
         mySql.Close();
+        SameSizeLog(log, previous_size, al);
         ProcessStart.Execute(log);
+    }
+
+    private static void SameSizeLog(string log, double size, System.Collections.ArrayList al) {
+        if (al.Count > 1) {
+            Log.Add(log, size.ToString());
+            foreach(string path in al) {
+                Log.Add(log, path);
+            }
+            Log.Add(log, "");
+        }
     }
 }
 
@@ -608,6 +642,10 @@ internal class MySqlMV {
                           "path TEXT NOT NULL,"+
                           "size DOUBLE NOT NULL,"+
                           "type TEXT NOT NULL)");
+        new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
+                   "CREATE VIEW random_album AS SELECT * FROM album WHERE rnd=1");
+        new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
+                   "CREATE VIEW random_sing AS SELECT * FROM sing WHERE rnd=1");
     }
 }
 

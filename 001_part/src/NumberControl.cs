@@ -1,7 +1,6 @@
 using Gdk;
 using Gtk;
 using SyreTro;
-using MiBibCs;
 using MiBibGtk;
 
 class NumberControl : VBox {

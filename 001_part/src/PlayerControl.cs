@@ -3,7 +3,6 @@ using System.Threading;
 using Gdk;
 using Gtk;
 using SyreTro;
-using MiBibCs;
 using MiBibGtk;
 
 class PlayerControl : VBox {
@@ -127,7 +126,9 @@ class PlayerControl : VBox {
 		else if(b.Name == di.historyBwd[0])
 			Gui.gui.HistoryBack();
 		else if(b.Name == di.historyFwd[0])
-			Gui.gui.HistoryBack();
+			Gui.gui.HistoryForward();
+		else if(b.Name == di.play[0])
+			new Player(b.Name);
 		else
 			Input.Exec(b.Name);
 		// Only seek and volume repeat while held; other buttons run once.

@@ -3,7 +3,6 @@ using System.Collections;
 using Gdk;
 using Gtk;
 using SyreTro;
-using MiBibCs;
 using MiBibGtk;
 
 class QuizForm : Fenster

@@ -2,7 +2,6 @@ using System;
 using Gdk;
 using Gtk;
 using SyreTro;
-using MiBibCs;
 using MiBibGtk;
 
 class Resource {

@@ -22,8 +22,8 @@ class Search{
 
     ArrayList al = new ArrayList();
     System.Console.WriteLine(sw);
-MiBib.
-  MySql3 m = new MiBib.MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
+SyreTro.
+  MySql3 m = new SyreTro.MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
         "SELECT path FROM "
       + table + sw
       + " ORDER BY name"

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using Gtk;
+using Object = System.Object;
  
 /// <summary>
 /// Search panel: on-screen keyboard, play/enqueue/edit choice, cover and quiz toggles, album/track

@@ -42,7 +42,7 @@ internal class Sing{
     UpdateFromPath(path);
   }
 
-  internal string Folder    {   get{return MiBib.MySql3.PathTreatment(Path.GetDirectoryName(path));}    }
+  internal string Folder    {   get{return SyreTro.MySql3.PathTreatment(Path.GetDirectoryName(path));}    }
 
   internal string Directory(int i){
     return Dir.Directory(path, i);
@@ -59,8 +59,8 @@ internal class Sing{
   /// A missing row or failed connection leaves all fields at their defaults and exists false.
   /// </summary>
   private void Load(string column, string cellValue){
-MiBib.
-  MySql3 m = new MiBib.MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
+SyreTro.
+  MySql3 m = new SyreTro.MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
         "SELECT album_id,dir_id,id,name,path,rnd,type FROM sing WHERE "
       + column + "=\"" + MySqlHelper.EscapeString(cellValue) + "\"");
 
@@ -92,8 +92,7 @@ MiBib.
   }
 
   /// <summary>
-  /// Values are positional and must follow the table's column order; the seventh column is always
-  /// written as 0.
+  /// Values are positional and must follow the table's column order.
   /// </summary>
   internal string SaveInsertQuery(){
     return "INSERT INTO sing VALUES("
@@ -103,13 +102,13 @@ MiBib.
                 +(rnd           ?         1   :   0)+",\""
                 +MySqlHelper.EscapeString(name)     +"\",\""
                 +MySqlHelper.EscapeString(path)     +"\","
-                +          0                        +",\""
+                +size                               +",\""
                 +MySqlHelper.EscapeString(type)     +"\");";
   }
 
   private string SaveUpdate(){
 new 
-MiBib.
+SyreTro.
   MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
         "update" + Save() + " WHERE id="+ id);
     return "";
@@ -127,6 +126,7 @@ MiBib.
   private void UpdateFromPath(string path){
     this.path          = path;
     this.name          = Peculiar.Substitute(path);
+    this.size          = new FileInfo(path).Length;
 
     Ext.Typen ty = Ext.Path2Typ(path);
     if (ty == Ext.Typen.audio){                                 // audio has to be checked

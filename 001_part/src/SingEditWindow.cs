@@ -1,5 +1,6 @@
 using System;
 using Gtk;
+using Object = System.Object;
 using SyreTro;
 using MiBibGtk;
 

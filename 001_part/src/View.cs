@@ -186,7 +186,7 @@ internal class View : VBox
 		ib = new ImageButton(false, true, true, xmax, ymax, path);
 		if(real)
 		{
-			ib.Name = Path.GetDirectoryName(path);
+			ib.Name = System.IO.Path.GetDirectoryName(path);
 		}
 		table1.Attach(ib, 0, 1, 0, 1, AttachOptions.Expand, AttachOptions.Expand, 0, 0);
 		ShowAll();
@@ -339,7 +339,7 @@ internal class View : VBox
 	{
 		try
 		{
-			UpdateFromDirectory(Path.GetDirectoryName(lastPath));
+			UpdateFromDirectory(System.IO.Path.GetDirectoryName(lastPath));
 		}
 		catch(Exception ex)
 		{

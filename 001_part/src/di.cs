@@ -75,6 +75,7 @@ class di {
     internal static string[] show                = new string[] {"show", "show", "show", ""};
     internal static string[] showImage           = Abgeleitet(show, image, "", "");
     internal static string[] showTracks          = Abgeleitet(show, files, "", "");
+    internal static string[] sing                = new string[] {"sing", "sing", "", ""};
     internal static string[] test                = new string[] {"test", "Test", "", ""};
     internal static string[] title               = new string[] {"t", "Title", "", ""};
     internal static string[] xnview              = new string[] {"xnv", "xnview", "", ""};

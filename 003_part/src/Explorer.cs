@@ -47,7 +47,7 @@ class Explorer : ScrolledWindow {
 		// An empty path means the dialog was left without a choice, and the current list stays.
 		if (path=="") return;
 		textBox.Text=path;
-		panel.Dispose();
+		panel.Destroy();
 		string[] aDirectory;
 		try {
 			aDirectory=Directory.GetDirectories(Folder);
@@ -63,8 +63,8 @@ class Explorer : ScrolledWindow {
 		ArrayList arraylist=new ArrayList();
 		foreach (string strDir in aDirectory) {
 			// Recycle bin and system folders are hidden so they cannot be chosen for mirroring.
-			if (Path.GetFileName(strDir)!="Recycled" && Path.GetFileName(strDir)!="RECYCLER" && Path.GetFileName(strDir)!="System Volume Information")
-				arraylist.Add(Path.GetFileName(strDir));
+			if (System.IO.Path.GetFileName(strDir)!="Recycled" && System.IO.Path.GetFileName(strDir)!="RECYCLER" && System.IO.Path.GetFileName(strDir)!="System Volume Information")
+				arraylist.Add(System.IO.Path.GetFileName(strDir));
 		}
 		arraylist.Sort();
 		aCheckButton=new CheckButton[arraylist.Count];

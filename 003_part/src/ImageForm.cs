@@ -23,7 +23,7 @@ class ImageForm : Fenster {
 	private Explorer explorer1;
 	private Explorer explorer2;
 	private SizeSorter sizeSorter;
-	private string file="alldat"+Path.DirectorySeparatorChar+"Backup-Log.txt";
+	private string file="alldat"+System.IO.Path.DirectorySeparatorChar+"Backup-Log.txt";
 
 	public ImageForm(bool bTest, Explorer explorer1, Explorer explorer2): base("Image from \""+explorer1.Folder+"\" to \""+explorer2.Folder+"\"", Var.icon) {
 		this.bTest=bTest;
@@ -414,8 +414,8 @@ class ImageForm : Fenster {
 			}
 		}
 		Message(mt, txt);
-		// Opens the log with the system's default program.
-		Process.Start(file);
+		// Hands the log to the desktop opener.
+		Process.Start("xdg-open", file);
 	}
 
 	private void Steuerung() {

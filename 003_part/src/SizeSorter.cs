@@ -47,8 +47,8 @@ class SizeSorter
 				SyreTro.Log.Add(file,so);
 			SyreTro.Log.Add(file,"");
 			}
-		// Opens the report with the program the system associates with .txt.
-		Process.Start(file);
+		// Hands the report to the desktop opener.
+		Process.Start("xdg-open", file);
 		}
 	}
 

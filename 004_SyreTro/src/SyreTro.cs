@@ -927,7 +927,7 @@ namespace SyreTro
 
 		public void Show ()
 		{
-			System.Diagnostics.Process.Start (file);
+			System.Diagnostics.Process.Start ("xdg-open", Quote (file));
 		}
 
 	}

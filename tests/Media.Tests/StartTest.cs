@@ -1,0 +1,54 @@
+using System.Diagnostics;
+using SyreTro;
+using Xunit;
+
+public class StartTest : FymTest {
+	[Fact]
+	public void TextPromptAnswersHelpAndEndsOnQuit() {
+		ProcessStartInfo si = new ProcessStartInfo("mono", "\"" + System.AppDomain.CurrentDomain.BaseDirectory + "/FindYourMedia.exe\"");
+		si.WorkingDirectory = Fym.Dir;
+		si.UseShellExecute = false;
+		si.RedirectStandardInput = true;
+		si.RedirectStandardOutput = true;
+		si.RedirectStandardError = true;
+		Process p = Process.Start(si);
+		p.StandardInput.Write("h\nc\nq\n");
+		p.StandardInput.Close();
+		string output = p.StandardOutput.ReadToEnd();
+		Assert.True(p.WaitForExit(30000));
+		Assert.Equal("", p.StandardError.ReadToEnd());
+		Assert.Equal(0, p.ExitCode);
+		Assert.Contains("h = help", output);
+		Assert.Contains("q = quit", output);
+	}
+
+	[Fact]
+	public void GStartsTheWindow() {
+		Gui old = Gui.gui;
+		Gui shown = null;
+		old.Hide();
+		Fym.When<Gui>(g => { shown = g; g.This_Delete(null, null); });
+		Fym.Prompt("g", "");
+		Gui.gui = old;
+		old.ShowAll();
+		Assert.NotNull(shown);
+		Assert.NotSame(old, shown);
+	}
+
+	[Fact]
+	public void ShippedIniIsRead() {
+		string file = Fym.Root + "/001_part/fymdat/inilin.txt";
+		try {
+			Assert.Equal("", Ini.Init(file));
+			Assert.True(Ini.GetBool("StartWithGui"));
+			Assert.Equal(1, Ini.GetInt("Player"));
+			Assert.Equal("FreeDesktop", Ini.GetString("Desktop"));
+			Assert.Equal("fym", Ini.GetString("program_image_play"));
+			IniMini im = new IniMini(file);
+			Assert.Equal("", im.Load());
+			Assert.Contains("CoverName=folder.jpg", im.val.ToArray());
+		} finally {
+			Ini.Init(SysInfo.IniFile(SysInfo.IniFilePart));
+		}
+	}
+}
