@@ -90,7 +90,7 @@ static class Fym {
 		Picture(AlbumA + "/folder.jpg", 0xcc0000ff);
 		Picture(AlbumJazz + "/folder.jpg", 0x0000ccff);
 		Picture(AlbumJazz + "/back.jpg", 0x00cc00ff);
-		File.WriteAllText(AlbumJazz + "/info.txt", "info");
+		File.WriteAllText(AlbumJazz + "/info.txt", new string('i', 500));
 		Song(AlbumA, 1, 1000); Song(AlbumA, 2, 2000); Song(AlbumA, 3, 3000);
 		Song(AlbumB, 1, 1000); Song(AlbumB, 2, 2000);
 		Song(AlbumJazz, 1, 1000); Song(AlbumJazz, 2, 2000);

@@ -54,6 +54,7 @@ public class SettingsTest : FymTest {
 		string size = File.ReadAllText(Var.strPathDat + "/size.txt");
 		Assert.Contains("1000\n" + Fym.AlbumJazz + "/01 Song_1.mp3\n" + Fym.AlbumA + "/01 Song_1.mp3\n" + Fym.AlbumB + "/01 Song_1.mp3\n", size);
 		Assert.Contains("2000\n", size);
+		Assert.Contains(Fym.AlbumJazz + "/back.jpg\n", size);
 		Assert.Contains("xdg-open " + Var.strPathDat + "/size.txt", Fym.Calls("size.txt"));
 		lf.Destroy();
 	}
