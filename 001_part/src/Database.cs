@@ -75,8 +75,8 @@ class Database {
         return ts;
     }
     static void MySqlCollInit() {
-        // Five batches. Add fills indexes 0 to 2 and RemoveDirQueries writes to 0, so deletes run
-        // before the new inserts in the same batch.
+        // Five batches. Add fills indexes 0 to 2 with the dir, album and sing rows and 3 with the
+        // folder counts, which need those rows.
         mca = new MySqlCollArray[5];
         for (int i = 0; i < mca.Length; i++) {
             mca[i] = new MySqlCollArray();
@@ -98,11 +98,6 @@ class Database {
         int id = MySql3.Id(Mvar.db, Mvar.pw, Mvar.server, Mvar.user, "dir",
                            "name", strName);
         RemoveDir(removeNonexistingArtists, id);
-    }
-    static void RemoveDirQueries(int id, ref MySqlCollArray[] mca) {
-        mca[0].Add("DELETE FROM album WHERE dir_id=" + id);
-        mca[0].Add("DELETE FROM dir WHERE id=" + id);
-        mca[0].Add("DELETE FROM sing WHERE dir_id=" + id);
     }
     static void RemoveDirMenu(string cmd) {
         while (cmd != di.quit[0]) {

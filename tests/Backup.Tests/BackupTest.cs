@@ -148,6 +148,16 @@ public class BackupTest {
 	}
 
 	[Fact]
+	public void ChoosingTheSourceAgainReplacesItsFolderList() {
+		MainForm mf = Chosen();
+		Choose("Source", dst);
+		Explorer source = Find<Explorer>(mf, e => e.Folder == dst && Find<Button>(e, b => b.Label == "Source") != null);
+		Assert.NotNull(Find<CheckButton>(source, c => c.Label == "Docs"));
+		Assert.Null(Find<CheckButton>(source, c => c.Label == "Music"));
+		mf.Destroy();
+	}
+
+	[Fact]
 	public void CheckFindsEveryKindOfDifferenceAndHandsLogAndSizesToTheOpener() {
 		MainForm mf = Chosen();
 		Assert.Equal(src, ((Explorer)Find<Explorer>(mf, e => true)).Folder);
