@@ -12,17 +12,17 @@ internal class History {
     private static int pointer=0;
 
     /// <summary>
-    /// The pointer is clamped at 0. An empty history, or an index out of range, gives null instead
-    /// of throwing.
+    /// Steps to the item before the current one, which is at pointer-1; at the first item the
+    /// pointer stays at 1, so the first item comes back. An empty history gives null.
     /// </summary>
     internal static HistoryItem Backwards() {
-        if ((pointer=pointer-1)<0) {
-            pointer=0;
+        if ((pointer=pointer-1)<1) {
+            pointer=Math.Min(1, al.Count);
         }
         HistoryItem
             hi;
         try {
-            hi=(HistoryItem)al[pointer];
+            hi=(HistoryItem)al[pointer-1];
         }
         catch {
             hi=null;
@@ -52,17 +52,17 @@ internal class History {
     }
 
     /// <summary>
-    /// The pointer is clamped to the last index. On an empty list that clamp makes it -1, the
-    /// lookup fails, and null comes back.
+    /// Steps to the item after the current one; at the last item the pointer stays at al.Count, so
+    /// the last item comes back. An empty history gives null.
     /// </summary>
     internal static HistoryItem Forwards() {
-        if ((pointer=pointer+1)>=al.Count) {
-            pointer=al.Count-1;
+        if ((pointer=pointer+1)>al.Count) {
+            pointer=al.Count;
         }
         HistoryItem
             hi;
         try {
-            hi=(HistoryItem)al[pointer];
+            hi=(HistoryItem)al[pointer-1];
         }
         catch {
             hi=null;
@@ -71,8 +71,8 @@ internal class History {
     }
 
     /// <summary>
-    /// Inserts at the cursor rather than appending, so items ahead of the pointer stay in the list
-    /// and shift up by one.
+    /// Inserts after the current item rather than appending, so items ahead of the pointer stay in
+    /// the list and shift up by one; the new item becomes the current one.
     /// </summary>
     internal static void Insert(HistoryItem hi) {
         al.Insert(pointer, hi);

@@ -39,13 +39,14 @@ internal class ImageButton: Button {
   }
 
   /// <summary>
-  /// Fits the picture anew into xmax by ymax; a picture that is not loaded, missing or has no room
-  /// yet gives the name.
+  /// Fits the picture anew into xmax by ymax less the button's frame; a picture that is not loaded,
+  /// missing or has no room yet gives the name.
   /// </summary>
   internal void Update(int xmax, int ymax) {
     Gdk.Pixbuf p = null;
-    if (load && xmax > 0 && ymax > 0)
-      p = Img.FitIn(cover, path, xmax, ymax);
+    int frame = 2 * Gui.FrameWidth();
+    if (load && xmax > frame && ymax > frame)
+      p = Img.FitIn(cover, path, xmax - frame, ymax - frame);
 
     if (Child != null) {
       Widget w = Child;

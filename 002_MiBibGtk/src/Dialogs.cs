@@ -15,8 +15,8 @@ namespace MiBibGtk
 				ret=fcd.Filename;
 			fcd.Destroy ();
 		}
-		// An empty or cancelled result still becomes a lone separator here.
-		if (endWithDirectorySeparatorChar) {
+		// An empty or cancelled result stays empty.
+		if (endWithDirectorySeparatorChar && ret!="") {
 			ret +=	System.IO.Path.DirectorySeparatorChar;
 			// Collapses a doubled separator, e.g. a chosen root "/" plus the appended one gives
 			// "//" and then "/".

@@ -34,6 +34,8 @@ class ImageForm : Fenster {
 			Steuerung();
 			SetDefaultSize(Var.width,Var.height);
 			SetPosition(WindowPosition.Center);
+			// Closing this window leaves the program running, so Fenster's handler is taken off.
+			DeleteEvent-=new DeleteEventHandler(This_Delete);
 			DeleteEvent+=new DeleteEventHandler(This_DeleteEvent_Here);
 			ShowAll();
 		}
@@ -54,6 +56,8 @@ class ImageForm : Fenster {
 			ShowAll();
 		}
 		SyreTro.Log.Add(file, str, false, true);
+		// Handles the waiting events, so the label is drawn and Cancel and closing are heard.
+		while (Application.EventsPending()) Application.RunIteration();
 	}
 
 	private void AddBox(string str) {
@@ -80,12 +84,11 @@ class ImageForm : Fenster {
 		} catch {}
 		if (b.Name=="Start") {
 			bTest=false;
-			CreateImage();
+			if (CreateImage()) ShowInfos();
 		} else if (b.Name=="Test") {
 			bTest=true;
 			Start();
 		}
-		ShowInfos();
 	}
 
 	private bool Check() {
@@ -228,7 +231,7 @@ class ImageForm : Fenster {
 		}
 	}
 
-	private void CreateImage() {
+	private bool CreateImage() {
 		// The copy-folder list also contains the main folders, so they are taken out for this
 		// count, e.g. 5 folders with 2 main folders gives 3.
 		int nrDirs=arrayListCopyFolder.Count-arrayListCopyMainFolder.Count;
@@ -240,7 +243,7 @@ class ImageForm : Fenster {
 			+"copy "+arrayListCopyFile.Count+" file"+(arrayListCopyFile.Count!=1?"s":"")+"\n\n"
 			+"Shall that happen?";
 
-		if (!DialogForm.YesNo(this,"Proceed?",txt)) return;
+		if (!DialogForm.YesNo(this,"Proceed?",txt)) return false;
 		DateTime begin=DateTime.Now;
 		cw();
 		bCanceled=false;
@@ -266,6 +269,7 @@ class ImageForm : Fenster {
 		// Set after finishing so that closing the window no longer warns about a running job.
 		bCanceled=true;
 		cc();
+		return true;
 	}
 
 	/// <summary>
@@ -442,7 +446,10 @@ class ImageForm : Fenster {
 	}
 
 	private void This_DeleteEvent_Here(object o, DeleteEventArgs args) {
-		if (!bCanceled)
+		// A running job keeps its window open.
+		if (!bCanceled) {
 			Message(MessageType.Warning, (!bTest?"The creation":"The test")+" is still running ...");
+			args.RetVal=true;
+		}
 	}
 }

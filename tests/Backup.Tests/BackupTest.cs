@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using Gtk;
@@ -79,6 +80,28 @@ public class BackupTest {
 		When<MessageDialog>(m => { message = m.Text; m.Respond(ResponseType.Close); m.Hide(); });
 	}
 
+	/// <summary>
+	/// Answers every message while act runs and returns their texts.
+	/// </summary>
+	static List<string> Answering(System.Action act) {
+		List<string> texts = new List<string>();
+		uint id = GLib.Timeout.Add(100, delegate {
+			foreach (Window w in Window.ListToplevels())
+				if (w is MessageDialog && w.Visible) {
+					texts.Add(((MessageDialog)w).Text);
+					((MessageDialog)w).Respond(ResponseType.Close);
+					w.Hide();
+				}
+			return true;
+		});
+		try {
+			act();
+		} finally {
+			GLib.Source.Remove(id);
+		}
+		return texts;
+	}
+
 	static T Find<T>(Widget w, Predicate<T> match) where T : Widget {
 		if (w is T && match((T)w))
 			return (T)w;
@@ -148,10 +171,15 @@ public class BackupTest {
 	}
 
 	[Fact]
-	public void ChoosingTheSourceAgainReplacesItsFolderList() {
+	public void CancelKeepsTheSourceAndChoosingItAgainReplacesItsFolderList() {
 		MainForm mf = Chosen();
+		When<FileChooserDialog>(d => d.Respond(ResponseType.Cancel));
+		Find<Button>(mf, b => b.Label == "Source").Click();
+		Explorer source = Find<Explorer>(mf, e => Find<Button>(e, b => b.Label == "Source") != null);
+		Assert.Equal(src, source.Folder);
+		Assert.NotNull(Find<CheckButton>(source, c => c.Label == "Music"));
 		Choose("Source", dst);
-		Explorer source = Find<Explorer>(mf, e => e.Folder == dst && Find<Button>(e, b => b.Label == "Source") != null);
+		Assert.Equal(dst, source.Folder);
 		Assert.NotNull(Find<CheckButton>(source, c => c.Label == "Docs"));
 		Assert.Null(Find<CheckButton>(source, c => c.Label == "Music"));
 		mf.Destroy();
@@ -179,13 +207,17 @@ public class BackupTest {
 	}
 
 	[Fact]
-	public void RealImageMakesTheTargetEqualAndReportsACopyThatFails() {
+	public void RealImageEndsAtNoAndOnYesMakesTheTargetEqualAndReportsACopyThatFails() {
 		MainForm mf = Chosen();
 		ImageForm form = Check(mf);
 		File.Delete(src + "Docs/new.txt");
+		Answer();
+		When<MiBibGtk.DialogForm>(d => d.Respond(ResponseType.No));
+		Button(form, "Start").Click();
+		Assert.Null(message);
+		Assert.True(File.Exists(dst + "Docs/old.txt"));
 		string question = null;
 		When<MiBibGtk.DialogForm>(d => { question = Find<Label>(d, l => l.Text.StartsWith("Creating")).Text; d.Respond(ResponseType.Yes); });
-		Answer();
 		Button(form, "Start").Click();
 		Assert.Contains("copy 1 main folder\ndelete 1 folder\ndelete 1 file\ncopy 1 folder\ncopy 2 files", question);
 		Assert.StartsWith("Errors occurred:", message);
@@ -199,36 +231,46 @@ public class BackupTest {
 		mf.Destroy();
 	}
 
+	/// <summary>
+	/// During a run, closing warns and keeps the window and Cancel ends the run; afterwards the close
+	/// is left to Gtk, which takes the window away, and the main loop goes on.
+	/// </summary>
 	[Fact]
-	public void ClosingTheCheckWindowWarnsOnlyWhileItRunsAndCancelEndsTheRun() {
+	public void DuringARunClosingWarnsAndCancelIsHeardAfterItClosingLeavesTheProgram() {
 		MainForm mf = Chosen();
-		Explorer[] explorers = { Find<Explorer>(mf, e => e.Folder == src), Find<Explorer>(mf, e => e.Folder == dst) };
-		ImageForm running = new ImageForm(true, explorers[0], explorers[1]);
-		Answer();
-		running.ProcessEvent(new Gdk.Event(gdk_event_new(0)));
-		Assert.Equal("The test is still running ...", message);
-		ImageForm cancelled = new ImageForm(true, explorers[0], explorers[1]);
-		Button(cancelled, "Cancel").Click();
-		Answer();
-		cancelled.ProcessEvent(new Gdk.Event(gdk_event_new(0)));
-		Assert.Null(message);
+		ImageForm form = Check(mf);
+		bool kept = false;
+		Button cancel = Button(form, "Cancel");
+		GLib.Idle.Add(delegate {
+			kept = form.ProcessEvent(new Gdk.Event(gdk_event_new(0)));
+			cancel.Click();
+			return false;
+		});
+		Assert.Equal(new string[] { "The test is still running ...", "The folders and files have been checked." },
+			Answering(() => Button(form, "Test").Click()));
+		Assert.True(kept);
+		Assert.Contains("# Canceled at", Text("Backup-Log.txt"));
+		bool closed = false, stillRunning = false;
+		GLib.Idle.Add(delegate { closed = !form.ProcessEvent(new Gdk.Event(gdk_event_new(0))); return false; });
+		GLib.Timeout.Add(300, delegate { stillRunning = true; Application.Quit(); return false; });
+		Application.Run();
+		Assert.True(closed);
+		Assert.True(stillRunning);
+		form.Destroy();
 		mf.Destroy();
 	}
 
 	[Fact]
-	public void SupervisionShowsEachLineOnlyWhenTicked() {
+	public void SupervisionShowsEachLineOnlyWhenTickedAndACheckReportsOnce() {
 		MainForm mf = Chosen();
 		ImageForm form = Check(mf);
 		Label line = Find<Label>(form, l => !(l.Parent is Button) && !(l.Parent is CheckButton));
 		int shown = 0;
 		line.AddNotification("label", (o, args) => shown++);
-		Answer();
-		Answer();
-		Button(form, "Test").Click();
+		Assert.Single(Answering(() => Button(form, "Test").Click()));
 		Assert.True(shown > 10);
 		Find<CheckButton>(form, c => c.Label == "Supervision").Active = false;
 		shown = 0;
-		Answer();
 		Answer();
 		Button(form, "Test").Click();
 		Assert.Equal(0, shown);

@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using SyreTro;
 using Xunit;
 
@@ -46,6 +48,26 @@ public class WindowTest : FymTest {
 		Assert.Equal(Fym.AlbumJazz, Gui.gui.entry.Text);
 		Assert.Contains(Fym.AlbumJazz + "/02 Song_2.mp3", Names(Fym.Find<ButtonPlus>(Gui.gui.view)));
 		Assert.Equal(new string[] { Fym.AlbumJazz + "/back.jpg", Fym.AlbumJazz + "/folder.jpg" }, Names(Fym.Find<ImageButton>(Gui.gui.fi)));
+	}
+
+	[Fact]
+	public void TheFolderPicturesFitTheirColumnAndTheWindowSettles() {
+		Fym.Fresh();
+		Search("Trio");
+		Covers()[0].Click();
+		Gtk.Expander keyboard = Fym.Find<Gtk.Expander>(Gui.gui.sc)[0];
+		try {
+			keyboard.Expanded = !keyboard.Expanded;
+			int i = 0;
+			while (Gtk.Application.EventsPending() && i++ < 1000)
+				Gtk.Application.RunIteration();
+			Assert.True(i < 1000);
+			Gtk.ScrolledWindow sw = Fym.Find<Gtk.ScrolledWindow>(Gui.gui.fi)[0];
+			Assert.False(sw.HScrollbar.Visible);
+		} finally {
+			keyboard.Expanded = !keyboard.Expanded;
+			Fym.Pump();
+		}
 	}
 
 	[Fact]
@@ -119,12 +141,37 @@ public class WindowTest : FymTest {
 		Gtk.Button back = Button(Gui.gui.pc, di.historyBwd[0]);
 		Gtk.Button forward = Button(Gui.gui.pc, di.historyFwd[0]);
 		back.Press();
-		back.Press();
 		Fym.Pump();
 		Assert.Equal(new string[] { Fym.AlbumA, Fym.AlbumB }, Names(Covers()));
 		forward.Press();
 		Fym.Pump();
 		Assert.Equal(new string[] { Fym.AlbumJazz }, Names(Covers()));
+	}
+
+	static HistoryItem Item(string path) {
+		return new HistoryItem(false, false, 0, null, path);
+	}
+
+	[Fact]
+	public void HistoryStepsOneViewStaysAtEitherEndAndInsertsAfterTheCurrent() {
+		BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+		((ArrayList)typeof(History).GetField("al", flags).GetValue(null)).Clear();
+		typeof(History).GetField("pointer", flags).SetValue(null, 0);
+		Assert.Null(History.Backwards());
+		HistoryItem a = Item("a"), b = Item("b"), c = Item("c"), d = Item("d");
+		History.Insert(a);
+		History.Insert(b);
+		History.Insert(c);
+		Assert.Same(b, History.Backwards());
+		Assert.Same(a, History.Backwards());
+		Assert.Same(a, History.Backwards());
+		Assert.Same(b, History.Forwards());
+		History.Insert(d);
+		Assert.Same(d, History.Current());
+		Assert.Same(b, History.Backwards());
+		Assert.Same(d, History.Forwards());
+		Assert.Same(c, History.Forwards());
+		Assert.Same(c, History.Forwards());
 	}
 
 	[Fact]
