@@ -118,7 +118,7 @@ class Gui : MiBibGtk.Fenster
 		Gtk.Application.Run();
 	}
 	/// <summary>
-	/// A null item means there is no earlier entry, and the view is left unchanged.
+	/// A null item means the history is empty, and the view is left unchanged.
 	/// </summary>
 	internal void HistoryBack() {
 		HistoryItem item = History.Backwards();
@@ -126,7 +126,7 @@ class Gui : MiBibGtk.Fenster
 		view.Update(item);
 	}
 	/// <summary>
-	/// A null item means there is no later entry, and the view is left unchanged.
+	/// A null item means the history is empty, and the view is left unchanged.
 	/// </summary>
 	internal void HistoryForward() {
 		HistoryItem item = History.Forwards();
