@@ -10,8 +10,8 @@ namespace MiBibGtk
 	  public static string GetFolder(string title, Gtk.Window window, bool endWithDirectorySeparatorChar) {
 		string ret="";
 		using (FileChooserDialog fcd = new FileChooserDialog (title,	window, FileChooserAction.SelectFolder,	Stock.Ok, ResponseType.Ok,	Stock.Cancel, ResponseType.Cancel)) {
-			// On cancel the result stays empty.
-			if (fcd.Run()==(int)ResponseType.Ok)
+			// On cancel, or OK with no folder selected, the result stays empty.
+			if (fcd.Run()==(int)ResponseType.Ok && fcd.Filename!=null)
 				ret=fcd.Filename;
 			fcd.Destroy ();
 		}

@@ -34,6 +34,8 @@ class ImageForm : Fenster {
 			Steuerung();
 			SetDefaultSize(Var.width,Var.height);
 			SetPosition(WindowPosition.Center);
+			// Modal, so the main window takes no input while this window is open.
+			Modal=true;
 			// Closing this window leaves the program running, so Fenster's handler is taken off.
 			DeleteEvent-=new DeleteEventHandler(This_Delete);
 			DeleteEvent+=new DeleteEventHandler(This_DeleteEvent_Here);
@@ -78,6 +80,8 @@ class ImageForm : Fenster {
 			bCanceled=true;
 			return;
 		}
+		// During a run no second run is started.
+		if (!bCanceled) return;
 		// Each run starts a new log file; a missing file is ignored.
 		try {
 			File.Delete(file);
@@ -205,6 +209,8 @@ class ImageForm : Fenster {
 	private void Copy() {
 		if (bCanceled) return;
 		foreach (object o in arrayListCopyFile) {
+			// Cancel is heard at each entry, as in the scans.
+			if (bCanceled) return;
 			string str=(string)o;
 			string dest=GetDest(str);
 			try {
@@ -221,6 +227,7 @@ class ImageForm : Fenster {
 			}
 		}
 		foreach (object o in arrayListCopyFolder) {
+			if (bCanceled) return;
 			string str=(string)o;
 			string dest=GetDest(str);
 			Add("  Copy folder: "+str);
@@ -278,6 +285,7 @@ class ImageForm : Fenster {
 	private void DeleteOld() {
 		if (bCanceled) return;
 		foreach (object o in arrayListDeleteFile) {
+			if (bCanceled) return;
 			Add("  Delete file: "+o);
 			if (!check) {
 				try {
@@ -289,6 +297,7 @@ class ImageForm : Fenster {
 			}
 		}
 		foreach (object o in arrayListDeleteFolder) {
+			if (bCanceled) return;
 			Add("Delete folder: "+o);
 			if (!check) Dateien.DirectoryDelete((string)o);
 		}

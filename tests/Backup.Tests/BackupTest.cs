@@ -171,13 +171,23 @@ public class BackupTest {
 	}
 
 	[Fact]
-	public void CancelKeepsTheSourceAndChoosingItAgainReplacesItsFolderList() {
+	public void CancelOrOkWithNoFolderKeepsTheSourceAndChoosingItAgainReplacesItsFolderList() {
 		MainForm mf = Chosen();
-		When<FileChooserDialog>(d => d.Respond(ResponseType.Cancel));
-		Find<Button>(mf, b => b.Label == "Source").Click();
 		Explorer source = Find<Explorer>(mf, e => Find<Button>(e, b => b.Label == "Source") != null);
-		Assert.Equal(src, source.Folder);
-		Assert.NotNull(Find<CheckButton>(source, c => c.Label == "Music"));
+		// Cancel, then OK in "Recently Used" with the location typed and wiped, which has no folder.
+		foreach (Action<FileChooserDialog> answer in new Action<FileChooserDialog>[] {
+			d => d.Respond(ResponseType.Cancel),
+			d => {
+				Widget chooser = Find<Widget>(d, w => w.Name == "GtkFileChooserDefault");
+				GLib.Signal.Emit(chooser, "recent-shortcut");
+				GLib.Signal.Emit(chooser, "location-popup", "");
+				d.Respond(ResponseType.Ok);
+			} }) {
+			When(answer);
+			Find<Button>(mf, b => b.Label == "Source").Click();
+			Assert.Equal(src, source.Folder);
+			Assert.NotNull(Find<CheckButton>(source, c => c.Label == "Music"));
+		}
 		Choose("Source", dst);
 		Assert.Equal(dst, source.Folder);
 		Assert.NotNull(Find<CheckButton>(source, c => c.Label == "Docs"));
@@ -232,16 +242,22 @@ public class BackupTest {
 	}
 
 	/// <summary>
-	/// During a run, closing warns and keeps the window and Cancel ends the run; afterwards the close
-	/// is left to Gtk, which takes the window away, and the main loop goes on.
+	/// During a run, closing the main window and a second Check do nothing, closing warns and keeps
+	/// the window and Cancel ends the run; afterwards the close is left to Gtk, which takes the window
+	/// away, and the main loop goes on.
 	/// </summary>
 	[Fact]
-	public void DuringARunClosingWarnsAndCancelIsHeardAfterItClosingLeavesTheProgram() {
+	public void DuringARunOnlyTheCloseWarningAndCancelAreHeardAfterItClosingLeavesTheProgram() {
 		MainForm mf = Chosen();
 		ImageForm form = Check(mf);
 		bool kept = false;
 		Button cancel = Button(form, "Cancel");
 		GLib.Idle.Add(delegate {
+			// A delete event for the main window, handed on as the main loop does.
+			IntPtr close = gdk_event_new(0);
+			Marshal.WriteIntPtr(close, IntPtr.Size, mf.GdkWindow.Handle);
+			Gtk.Main.DoEvent(new Gdk.Event(close));
+			Button(form, "Test").Click();
 			kept = form.ProcessEvent(new Gdk.Event(gdk_event_new(0)));
 			cancel.Click();
 			return false;
@@ -249,6 +265,7 @@ public class BackupTest {
 		Assert.Equal(new string[] { "The test is still running ...", "The folders and files have been checked." },
 			Answering(() => Button(form, "Test").Click()));
 		Assert.True(kept);
+		Assert.True(mf.Visible);
 		Assert.Contains("# Canceled at", Text("Backup-Log.txt"));
 		bool closed = false, stillRunning = false;
 		GLib.Idle.Add(delegate { closed = !form.ProcessEvent(new Gdk.Event(gdk_event_new(0))); return false; });
@@ -256,6 +273,34 @@ public class BackupTest {
 		Application.Run();
 		Assert.True(closed);
 		Assert.True(stillRunning);
+		form.Destroy();
+		mf.Destroy();
+	}
+
+	/// <summary>
+	/// Cancel, heard as the log reaches the first deletion or copy, stops at the next entry.
+	/// </summary>
+	[Fact]
+	public void CancelStopsARealImageAtTheNextEntry() {
+		MainForm mf = Chosen();
+		ImageForm form = Check(mf);
+		Button cancel = Button(form, "Cancel");
+		Label line = Find<Label>(form, l => !(l.Parent is Button) && !(l.Parent is CheckButton));
+		foreach (string at in new string[] { "  Delete file:", "    Copy file:" }) {
+			bool canceled = false;
+			GLib.NotifyHandler onLine = delegate {
+				if (!canceled && line.Text.StartsWith(at)) { canceled = true; cancel.Click(); }
+			};
+			line.AddNotification("label", onLine);
+			When<MiBibGtk.DialogForm>(d => d.Respond(ResponseType.Yes));
+			Answering(() => Button(form, "Start").Click());
+			line.RemoveNotification("label", onLine);
+			Assert.Contains("# Canceled at", Text("Backup-Log.txt"));
+			Assert.Equal(at == "  Delete file:", Directory.Exists(dst + "Docs/OldSub"));
+			Assert.False(Directory.Exists(dst + "Music"));
+		}
+		// Of the two files to copy, only the one being copied when Cancel came.
+		Assert.NotEqual(File.Exists(dst + "Docs/new.txt"), File.ReadAllText(dst + "Docs/changed.txt") == "new text");
 		form.Destroy();
 		mf.Destroy();
 	}
