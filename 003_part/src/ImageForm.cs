@@ -209,12 +209,12 @@ class ImageForm : Fenster {
 	private void Copy() {
 		if (bCanceled) return;
 		foreach (object o in arrayListCopyFile) {
-			// Cancel is heard at each entry, as in the scans.
-			if (bCanceled) return;
 			string str=(string)o;
 			string dest=GetDest(str);
 			try {
 				Add("    Copy file: "+str);
+				// A Cancel that Add heard stops the run before this entry is done.
+				if (bCanceled) return;
 				if (check) {
 					Add("src: "+str);
 					Add("dst: "+dest);
@@ -227,10 +227,10 @@ class ImageForm : Fenster {
 			}
 		}
 		foreach (object o in arrayListCopyFolder) {
-			if (bCanceled) return;
 			string str=(string)o;
 			string dest=GetDest(str);
 			Add("  Copy folder: "+str);
+			if (bCanceled) return;
 			// In check mode nothing is written; only the actions are logged.
 			if (!check && !Dateien.DirectoryCopy(str, dest)) {
 				arrayListError.Add("The folder \""+str+"\" could not be copied.");
@@ -285,8 +285,8 @@ class ImageForm : Fenster {
 	private void DeleteOld() {
 		if (bCanceled) return;
 		foreach (object o in arrayListDeleteFile) {
-			if (bCanceled) return;
 			Add("  Delete file: "+o);
+			if (bCanceled) return;
 			if (!check) {
 				try {
 					File.SetAttributes((string)o, FileAttributes.Normal);
@@ -297,8 +297,8 @@ class ImageForm : Fenster {
 			}
 		}
 		foreach (object o in arrayListDeleteFolder) {
-			if (bCanceled) return;
 			Add("Delete folder: "+o);
+			if (bCanceled) return;
 			if (!check) Dateien.DirectoryDelete((string)o);
 		}
 	}

@@ -278,15 +278,15 @@ public class BackupTest {
 	}
 
 	/// <summary>
-	/// Cancel, heard as the log reaches the first deletion or copy, stops at the next entry.
+	/// Cancel, heard as the log reaches the first entry of each list, stops before that entry is done.
 	/// </summary>
 	[Fact]
-	public void CancelStopsARealImageAtTheNextEntry() {
+	public void CancelStopsARealImageBeforeTheEntryItCameAt() {
 		MainForm mf = Chosen();
 		ImageForm form = Check(mf);
 		Button cancel = Button(form, "Cancel");
 		Label line = Find<Label>(form, l => !(l.Parent is Button) && !(l.Parent is CheckButton));
-		foreach (string at in new string[] { "  Delete file:", "    Copy file:" }) {
+		foreach (string at in new string[] { "  Delete file:", "Delete folder:", "    Copy file:", "  Copy folder:" }) {
 			bool canceled = false;
 			GLib.NotifyHandler onLine = delegate {
 				if (!canceled && line.Text.StartsWith(at)) { canceled = true; cancel.Click(); }
@@ -296,11 +296,12 @@ public class BackupTest {
 			Answering(() => Button(form, "Start").Click());
 			line.RemoveNotification("label", onLine);
 			Assert.Contains("# Canceled at", Text("Backup-Log.txt"));
-			Assert.Equal(at == "  Delete file:", Directory.Exists(dst + "Docs/OldSub"));
-			Assert.False(Directory.Exists(dst + "Music"));
+			Assert.Equal(at == "  Delete file:", File.Exists(dst + "Docs/old.txt"));
+			Assert.Equal(at.Contains("Delete"), Directory.Exists(dst + "Docs/OldSub"));
+			Assert.Equal(at == "  Copy folder:", File.Exists(dst + "Docs/new.txt"));
+			Assert.Equal(at == "  Copy folder:", File.ReadAllText(dst + "Docs/changed.txt") == "new text");
+			Assert.False(Directory.Exists(dst + "Docs/NewSub") || Directory.Exists(dst + "Music"));
 		}
-		// Of the two files to copy, only the one being copied when Cancel came.
-		Assert.NotEqual(File.Exists(dst + "Docs/new.txt"), File.ReadAllText(dst + "Docs/changed.txt") == "new text");
 		form.Destroy();
 		mf.Destroy();
 	}
