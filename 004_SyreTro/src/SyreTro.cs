@@ -512,11 +512,11 @@ namespace SyreTro
 					mysql.cmd.ExecuteNonQuery ();
 				}
 
-				mysql.Close ();
-
 			} catch (Exception e) {
 				result = e.Message;
 			} 
+
+			mysql.Close ();
 
 			return result;
 		}
@@ -577,12 +577,11 @@ namespace SyreTro
 				cmd.Connection = conn;
 				cmd.ExecuteNonQuery ();
 
-				// Close runs only on success; after an exception the connection is left open.
-				Close ();
-
 			} catch (Exception e) {
 				result = e.Message;
 			}
+
+			Close ();
 
 			return result;
 		}
@@ -596,8 +595,10 @@ namespace SyreTro
 				pw,
 				server,
 				user,
-				query
+				""
 			);
+			mysql.cmd.CommandText = query;
+			result = mysql.Exec ();
 
 			mysql.Close ();
 
@@ -655,11 +656,12 @@ namespace SyreTro
 			// the SQL text.
 			mysql.ExecReader ();
 
-			if (!mysql.open) {
+			if (!mysql.open || mysql.r == null) {
+				mysql.Close ();
 				return -1;
 			}
 
-			// No matching row returns 0, and a failed connection returns -1.
+			// No matching row returns 0, and a failed connection or query returns -1.
 			if (mysql.r.Read ()) {
 				// The cast needs the id column to come back as a 32-bit int; other integer types
 				// throw here.
@@ -690,7 +692,8 @@ namespace SyreTro
 				"SELECT " + column + " FROM " + table + " WHERE id=" + id
 			);
 
-			if (!mysql.open) {
+			if (!mysql.open || mysql.r == null) {
+				mysql.Close ();
 				return "";
 			}
 
@@ -722,7 +725,8 @@ namespace SyreTro
 				query
 			);
 
-			if (!mysql.open) {
+			if (!mysql.open || mysql.r == null) {
+				mysql.Close ();
 				return -1;
 			}
 
@@ -770,12 +774,13 @@ namespace SyreTro
 				cmd
 			);
 
-			if (!mysql.open) {
+			if (!mysql.open || mysql.r == null) {
+				mysql.Close ();
 				return -1;
 			}
 
 			// Counts rows by reading them all, so the cost grows with the result size; -1 means no
-			// connection.
+			// connection or a failed query.
 			while (mysql.r.Read ()) {
 				results++;
 			}
@@ -1035,7 +1040,7 @@ namespace SyreTro
 				// A NullReferenceException here means cmd or its connection is missing, which is
 				// the normal state before the first Connect; the retry path opens the connection
 				// lazily.
-				ExecRetry (false, e, query);
+				result = ExecRetry (false, e, query);
 			} catch (Exception e) {
 				Error (e, query);
 				error += e.ToString () + "\n";
@@ -1064,8 +1069,10 @@ namespace SyreTro
 			}
 		}
 
-		private void ExecRetry (bool reader, Exception e, string query)
+		private int ExecRetry (bool reader, Exception e, string query)
 		{
+			int result = 0;
+
 			retries++;
 
 			// retries counts consecutive NullReferenceException failures and is reset to 0 by any
@@ -1079,13 +1086,15 @@ namespace SyreTro
 				if (reader) {
 					ExecReader (query);
 				} else {
-					Exec (query);
+					result = Exec (query);
 				}
 
 			} else {
 				Error (e, query + "\nretries: " + retries_max);
 				error += query + "\nretries: " + retries_max + e.ToString () + "\n";
 			}
+
+			return result;
 		}
 
 	}

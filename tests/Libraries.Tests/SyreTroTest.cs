@@ -67,6 +67,8 @@ public class SyreTroTest {
 		oc.ChangeDatabase("syretro_test");
 		oc.Exec("CREATE TABLE t(id INT, name TEXT)");
 		Assert.Equal(2, oc.Exec("INSERT INTO t VALUES(1,'one'),(2,'two')"));
+		// The first Exec of a new MySqlOc connects and still gives the rows it changed.
+		Assert.Equal(1, new MySqlOc("syretro_test", db[2], db[0], db[1]).Exec("DELETE FROM t WHERE id=1"));
 		oc.ExecReader("SELECT name FROM t WHERE id=2");
 		Assert.True(oc.r.Read());
 		Assert.Equal("two", oc.r["name"]);
@@ -88,7 +90,9 @@ public class SyreTroTest {
 		mcf.CloseFile();
 		mcf.ExecuteFile(db[2], "mysql", db[1]);
 		Assert.Equal(3, MySql3.Results("mv", db[2], db[0], db[1], "SELECT id FROM syretro_coll"));
-		MySql3.Exec("mv", db[2], db[0], db[1], "DROP TABLE syretro_coll");
+		Assert.Equal(-1, MySql3.Results("mv", db[2], db[0], db[1], "SELECT nope FROM syretro_coll"));
+		Assert.Equal("", MySql3.Exec("mv", db[2], db[0], db[1], "DROP TABLE syretro_coll"));
+		Assert.Contains("syretro_coll", MySql3.Exec("mv", db[2], db[0], db[1], "DROP TABLE syretro_coll"));
 		mcf.Show();
 		System.Threading.Thread.Sleep(500);
 		Assert.Contains("xdg-open " + dir + "/coll.sql", File.ReadAllText(dir + "/calls.log"));
