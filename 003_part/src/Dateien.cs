@@ -105,11 +105,9 @@ class Dateien {
 			}
 			if (bCopy) {
 				try {
-					// Only FileNotFoundException is caught; any other failure here leaves the
-					// method with an exception.
 					File.Copy(strFile, strDestinationDirectory+Path.GetFileName(strFile));
-				} catch (FileNotFoundException e) {
-					Console.WriteLine("Die Datei '"+strFile+"' konnte nicht kopiert werden.\n\nDetails:\n\n"+e.Message, "Fehler");
+				} catch (Exception e) {
+					SyreTro.Message.Show("Die Datei '"+strFile+"' konnte nicht kopiert werden.\n\nDetails:\n\n"+e.Message, "Fehler");
 					return false;
 				}
 			}
@@ -117,10 +115,10 @@ class Dateien {
 
 		string[] aDirectories=Directory.GetDirectories(strSourceDirectory);
 		foreach (string strDirectory in aDirectories) {
-			// The last segment after splitting is the subfolder name; the result of the recursive
-			// call is ignored, so a failing subfolder does not turn the result false.
+			// The last segment after splitting is the subfolder name; a failing subfolder turns the
+			// result false.
 			string[] astrTemp=strDirectory.Split(Path.DirectorySeparatorChar);
-			DirectoryCopy(bCopyAllFiles, dateTimeCopyFilesWrittenAfter, strSourceDirectory, astrTemp[astrTemp.Length-1], strDestinationDirectory);
+			if (!DirectoryCopy(bCopyAllFiles, dateTimeCopyFilesWrittenAfter, strSourceDirectory, astrTemp[astrTemp.Length-1], strDestinationDirectory)) return false;
 		}
 
 		return true;
@@ -135,7 +133,7 @@ class Dateien {
 	/// </summary>
 	public static void DirectoryDelete(string strPath) {
 		if (!Directory.Exists(strPath)) {
-			Console.WriteLine("Der Ordner "+strPath+" konnte nicht gefunden werden.", "Fehler");
+			SyreTro.Message.Show("Der Ordner "+strPath+" konnte nicht gefunden werden.", "Fehler");
 			return;
 		}
 

@@ -47,11 +47,12 @@ class Explorer : ScrolledWindow {
 		// An empty path means the dialog was left without a choice, and the current list stays.
 		if (path=="") return;
 		textBox.Text=path;
-		panel.Destroy();
+		// The row that holds the list goes with it, so a new list takes its place.
+		(panel.Parent ?? panel).Destroy();
 		string[] aDirectory;
 		try {
 			aDirectory=Directory.GetDirectories(Folder);
-		} catch (IOException) {
+		} catch (Exception) {
 			textBox.Text=string.Empty;
 			return;
 		}

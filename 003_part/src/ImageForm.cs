@@ -109,7 +109,13 @@ class ImageForm : Fenster {
 			arrayListError.Add("The folder \""+strDir+"\" cannot be opened.");
 			return;
 		}
-		string[] astrFile=Directory.GetFiles(strDir);
+		string[] astrFile;
+		try {
+			astrFile=Directory.GetFiles(strDir);
+		} catch(UnauthorizedAccessException Ex) {
+			arrayListError.Add(Ex.Message);
+			return;
+		}
 		foreach (string strFile in astrFile) {
 			string strDest=GetDest(strFile);
 			if (!File.Exists(strDest)) {

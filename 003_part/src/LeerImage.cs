@@ -69,9 +69,10 @@ internal class LeerImage {
 	/// </summary>
 	private bool CreateMainFolder() {
 		DateTime now=DateTime.Now;
-		// The name holds the first character of the source path and the time down to milliseconds,
-		// e.g. "Leeres Image c 2006-11-18 (10.14.13_123)", so repeated runs get separate folders.
-		strMainFolder="Leeres Image "+explorer1.Folder.Substring(0,1)+" "+now.Year+"-"+Zweistellig(now.Month)+"-"
+		// The name holds the first character of the source path, a separator as '_', and the time
+		// down to milliseconds, e.g. "Leeres Image c 2006-11-18 (10.14.13_123)", so repeated runs
+		// get separate folders.
+		strMainFolder="Leeres Image "+explorer1.Folder.Substring(0,1).Replace(Path.DirectorySeparatorChar,'_')+" "+now.Year+"-"+Zweistellig(now.Month)+"-"
 			+Zweistellig(now.Day)+" ("+Zweistellig(now.Hour)+"."+Zweistellig(now.Minute)+"."+Zweistellig(now.Second)+"_"+now.Millisecond+")";
 		try {
 			Directory.CreateDirectory(explorer2.Folder+Path.DirectorySeparatorChar+strMainFolder);

@@ -8,7 +8,7 @@ class SizeSorter
 	{
 	ArrayList[] al;
 	int min = 30;
-	int[] level = new int[]{ 1024, 500, 200, 100 };
+	int[] level = new int[]{ 1024, 1024, 500, 200, 100 };
 	string file = @"alldat" + Path.DirectorySeparatorChar + "Backup-Sizes.txt";
 	internal SizeSorter()
 		{
@@ -24,7 +24,7 @@ class SizeSorter
 			return;
 		string addi = " " + type + " " + path;
 		// Index 0 is never tested here; sizes of 1024 MB or more fall through to the GB list. For
-		// example, 150 MB fails 100 but passes 200, so it goes to al[2].
+		// example, 150 MB fails 100 but passes 200, so it goes to al[3].
 		for(int i = level.Length-1; i > 0; i--)
 			{
 			if(size < level[i]*Mvar.mb)

@@ -221,6 +221,8 @@ public class BackupTest {
 		MainForm mf = Chosen();
 		ImageForm form = Check(mf);
 		File.Delete(src + "Docs/new.txt");
+		// A new folder that appeared at the target after the check holds a file of the same name.
+		Write("dst/Docs/NewSub/x.txt", "x");
 		Answer();
 		When<MiBibGtk.DialogForm>(d => d.Respond(ResponseType.No));
 		Button(form, "Start").Click();
@@ -232,6 +234,7 @@ public class BackupTest {
 		Assert.Contains("copy 1 main folder\ndelete 1 folder\ndelete 1 file\ncopy 1 folder\ncopy 2 files", question);
 		Assert.StartsWith("Errors occurred:", message);
 		Assert.Contains("new.txt", message);
+		Assert.Contains("NewSub", message);
 		foreach (string f in new string[] { "Docs/same.txt", "Docs/NewSub/x.txt", "Music/m.mp3" })
 			Assert.Equal(File.ReadAllText(src + f), File.ReadAllText(dst + f));
 		Assert.Equal("new text", File.ReadAllText(dst + "Docs/changed.txt"));
@@ -346,11 +349,13 @@ public class BackupTest {
 		s.Add(50 * Mvar.mb, "b", "new file");
 		s.Add(150 * Mvar.mb, "c", "new file");
 		s.Add(300 * Mvar.mb, "d", "old file");
+		s.Add(700 * Mvar.mb, "f", "new file");
 		s.Add(2 * Mvar.gb, "e", "new folder");
 		s.Show();
 		string[] lines = File.ReadAllLines(dir + "/alldat/Backup-Sizes.txt");
 		Assert.Equal(new string[] {
 			"MEHR ALS 1024 MB:", "2.0 GB new folder e", "",
+			"BIS ZU 1024 MB:", "700 MB new file f", "",
 			"BIS ZU 500 MB:", "300 MB old file d", "",
 			"BIS ZU 200 MB:", "150 MB new file c", "",
 			"BIS ZU 100 MB:", "50 MB new file b", "" }, System.Linq.Enumerable.Skip(lines, 1));
