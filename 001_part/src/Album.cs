@@ -105,6 +105,7 @@ class Album {
                        " WHERE id=" + id) + ";";
         if (update) {
             MySql3 m = new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user, query);
+            m.Close();
             return "";
         }
         return query;

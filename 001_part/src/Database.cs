@@ -63,6 +63,7 @@ class Database {
         // Connects to the mysql system database, because the target database is being dropped.
         MySql3 m = new MySql3("mysql", Mvar.pw, Mvar.server,
                               Mvar.user, "DROP DATABASE " + Mvar.db);
+        m.Close();
         return true;
     }
     static TimeSpan MySqlCollExecuteFile() {
@@ -90,6 +91,9 @@ class Database {
                                "DELETE FROM dir WHERE id=" + id);
         MySql3 m3 = new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
                                "DELETE FROM sing WHERE dir_id=" + id);
+        m1.Close();
+        m2.Close();
+        m3.Close();
     }
     /// <summary>
     /// Lookup by name; used when the typed value is not a number.

@@ -113,16 +113,16 @@ internal class DatabaseForm: Fenster {
   }
   
   /// <summary>
-  /// Loading always checks the "all" box, whose toggle handler then marks every folder active,
-  /// including ones read as disabled.
+  /// Loading always checks the "all" box before the folders are added, so its toggle handler
+  /// leaves folders read as disabled unchecked.
   /// </summary>
   private void Load() {
     ArrayList al = InOut.File2ArrayList(file, false);
     
+    chbAll.Active = true;
+
     foreach (string dir in al)
       AddFolder(dir);
-
-    chbAll.Active = true;
   }
   
   private void Save_Clicked(object obj, System.EventArgs args) {

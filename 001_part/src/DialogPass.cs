@@ -1,5 +1,6 @@
 using Gtk;
 using MiBibGtk;
+using SyreTro;
 
 internal class DialogPass: Dialog {
   
@@ -49,7 +50,7 @@ internal class DialogPass: Dialog {
   private void This_Response(object o, ResponseArgs args) {
     if (args.ResponseId == ResponseType.Cancel)
       cancel = true;
-    else if (entry.Text == "password")
+    else if (entry.Text == Ini.GetString("MySQL"))
       ok = true;
   }
   

@@ -95,7 +95,7 @@ internal class DirEditWindow: Fenster {
       "UPDATE album SET dir_id=" + Dir.Path2Id(source) +
       " WHERE path=\"" +
       global::MySql.Data.MySqlClient.MySqlHelper.EscapeString(source) + "\""
-    );
+    ).Close();
   }
   
   private void Rename_Clicked(object o, System.EventArgs ea) {

@@ -222,7 +222,7 @@ internal class Input {
 
     /// <summary>
     /// If ReadLine throws, the default di.help[1] is returned, so the loop shows help instead of
-    /// executing garbage. At end of input ReadLine gives null, not that default.
+    /// executing garbage. At end of input ReadLine gives null, which is taken as the quit command.
     /// </summary>
     internal static string GetLine(string strText, string strPrompt) {
         Console.Write(strText + strPrompt + " ");
@@ -233,7 +233,7 @@ internal class Input {
         }
         catch {
         }
-        return str;
+        return str ?? di.quit[0];
     }
 
     internal static bool Help(string str) {
@@ -424,10 +424,11 @@ internal class Lists {
             name = !sings ? "Alben" : "sings";
         string
             path = Var.strPathDat + "/" + name + ".txt";
+        System.IO.StreamWriter
+            sw = null;
         try {
-            System.IO.StreamWriter
-                sw = new System.IO.StreamWriter(path, append,
-                                                System.Text.Encoding.Default);
+            sw = new System.IO.StreamWriter(path, append,
+                                            System.Text.Encoding.Default);
             sw.WriteLine(name + " " + DateTime.Now.ToString());
             sw.WriteLine();
             MySql3 mySql = new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
@@ -466,7 +467,13 @@ internal class Lists {
             sw.Close();
             ProcessStart.Execute(path);
         }
-        catch {
+        catch (Exception e) {
+            Error.ExceptionMessage(e.Message, path);
+        }
+        finally {
+            if (sw != null) {
+                sw.Close();
+            }
         }
     }
 
@@ -485,10 +492,11 @@ internal class Lists {
         name += ")";
         string
             path = Var.strPathDat + "/" + name + ".txt";
+        System.IO.StreamWriter
+            sw = null;
         try {
-            System.IO.StreamWriter
-                sw = new System.IO.StreamWriter(path, append,
-                                                System.Text.Encoding.Default);
+            sw = new System.IO.StreamWriter(path, append,
+                                            System.Text.Encoding.Default);
             sw.WriteLine(name + " " + DateTime.Now.ToString());
             sw.WriteLine();
             if (type == "all") {
@@ -500,7 +508,13 @@ internal class Lists {
             sw.Close();
             ProcessStart.Execute(path);
         }
-        catch {
+        catch (Exception e) {
+            Error.ExceptionMessage(e.Message, path);
+        }
+        finally {
+            if (sw != null) {
+                sw.Close();
+            }
         }
     }
 
@@ -612,7 +626,7 @@ internal class MySqlMV {
     /// </summary>
     internal static void CreateDb() {
         new MySql3("mysql", Mvar.pw, Mvar.server, Mvar.user,
-                   "CREATE DATABASE `" + ("" + Mvar.db).Replace("`", "``") + "`");
+                   "CREATE DATABASE `" + ("" + Mvar.db).Replace("`", "``") + "`").Close();
         CreateTables();
     }
 
@@ -623,7 +637,7 @@ internal class MySqlMV {
                    "audio int NOT NULL,"+
                    "rnd int NOT NULL,"+
                    "name TEXT NOT NULL,"+
-                   "path TEXT NOT NULL)");
+                   "path TEXT NOT NULL)").Close();
         new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
                    "create table dir(id int NOT NULL,"+
                           "albums int NOT NULL,"+
@@ -631,7 +645,7 @@ internal class MySqlMV {
                           "rnd int NOT NULL,"+
                           "changed datetime NOT NULL,"+
                           "name TEXT,"+
-                          "path TEXT)");
+                          "path TEXT)").Close();
         new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
                    "CREATE TABLE sing("+
                           "id int NOT NULL,"+
@@ -641,11 +655,11 @@ internal class MySqlMV {
                           "name TEXT NOT NULL,"+
                           "path TEXT NOT NULL,"+
                           "size DOUBLE NOT NULL,"+
-                          "type TEXT NOT NULL)");
+                          "type TEXT NOT NULL)").Close();
         new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
-                   "CREATE VIEW random_album AS SELECT * FROM album WHERE rnd=1");
+                   "CREATE VIEW random_album AS SELECT * FROM album WHERE rnd=1").Close();
         new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
-                   "CREATE VIEW random_sing AS SELECT * FROM sing WHERE rnd=1");
+                   "CREATE VIEW random_sing AS SELECT * FROM sing WHERE rnd=1").Close();
     }
 }
 

@@ -218,6 +218,7 @@ class List : ScrolledWindow
 	}
 	internal void Sort() {
 		treeView.Columns[0].SortOrder = SortType.Ascending;
+		store.SetSortColumnId(treeView.Columns[0].SortColumnId, SortType.Ascending);
 	}
 	internal void ToggleAll(bool on) {
 

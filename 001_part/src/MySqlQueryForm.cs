@@ -73,6 +73,7 @@ class MySqlQueryForm : MiBibGtk.Fenster {
 	}
 
 	void FetchData() {
+		SyreTro.MySql3 mysql = null;
 		try {
 
 			treeView = new TreeView(store);
@@ -88,7 +89,7 @@ class MySqlQueryForm : MiBibGtk.Fenster {
 				this.query;
 			this.bx.PackStart(new Label(query), false, false, 0);
 
-			SyreTro.MySql3 mysql = new SyreTro.MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user, query);
+			mysql = new SyreTro.MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user, query);
 
 			// If the connection failed, the window opens with headers and no rows.
 			if(!mysql.open) return;
@@ -115,11 +116,11 @@ class MySqlQueryForm : MiBibGtk.Fenster {
 				}
 			}
 
-			// Any exception only writes its message, and the window still shows whatever rows were
-			// added.
+			// Any exception writes its message and closes the connection, and the window still
+			// shows whatever rows were added.
 			mysql.Close();
 
-		} catch(Exception e) { System.Console.WriteLine(e.Message); }
+		} catch(Exception e) { System.Console.WriteLine(e.Message); if(mysql != null) mysql.Close(); }
 	}
 	void Init() {
 

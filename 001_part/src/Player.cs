@@ -139,7 +139,7 @@ class Player{
       for (int i=0; i<1; i++){
         string str = "charm-quark replace \""+cmd[i]+"\"";
         Console.WriteLine(str);
-        Process.Start(str);
+        Process.Start("charm-quark", "replace \""+cmd[i]+"\"");
       }
     }catch(Exception e){Console.WriteLine(e.Message);}
   }
@@ -160,19 +160,19 @@ class Player{
     try      {
       cmd = "xmms2 list";
       Console.WriteLine(cmd);
-      Process.Start(cmd);
+      Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
 
       cmd = "xmms2 add \"file:///user/home/test.mp3\"";
       Console.WriteLine(cmd);
-      Process.Start(cmd);
+      Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
 
       cmd = "xmms2 add \"file:///user/home/test2.mp3\"";
       Console.WriteLine(cmd);
-      Process.Start(cmd);
+      Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
 
       cmd = "xmms2 list";
       Console.WriteLine(cmd);
-      Process.Start(cmd);
+      Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
     }
     catch(Exception e){Console.WriteLine(e.Message);}
   }
@@ -298,7 +298,9 @@ class Player{
   private void ProcessStartControl(){
     // An empty option means nothing to send, so no process is started.
     if (opt != ""){
-      Process.Start(this.program, this.opt);
+      try{
+        Process.Start(this.program, this.opt);
+      }catch(System.ComponentModel.Win32Exception){Error.Message("player cannot be started");}
     }
   }
 

@@ -51,7 +51,7 @@ class PlayerControl : VBox {
 		string cmd = "xmms2 list";
 		System.Console.WriteLine(cmd);
 		try {
-			System.Diagnostics.Process.Start(cmd);
+			System.Diagnostics.Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
 			}
 		catch(Exception exc) {
 			System.Console.WriteLine(exc.Message);
@@ -62,7 +62,7 @@ class PlayerControl : VBox {
 		string cmd = "xmms2 add \"/home/jdoe/test 2.mp3\"";
 		System.Console.WriteLine(cmd);
 		try {
-			System.Diagnostics.Process.Start(cmd);
+			System.Diagnostics.Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
 			}
 		catch(Exception exc) {
 			System.Console.WriteLine(exc.Message);
@@ -73,7 +73,7 @@ class PlayerControl : VBox {
 		string cmd = "xmms2 play";
 		System.Console.WriteLine(cmd);
 		try {
-			System.Diagnostics.Process.Start(cmd);
+			System.Diagnostics.Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
 			}
 		catch(Exception exc) {
 			System.Console.WriteLine(exc.Message);
@@ -84,7 +84,7 @@ class PlayerControl : VBox {
 		string cmd = "xmms2 stop";
 		System.Console.WriteLine(cmd);
 		try {
-			System.Diagnostics.Process.Start(cmd);
+			System.Diagnostics.Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
 			}
 		catch(Exception exc) {
 			System.Console.WriteLine(exc.Message);
@@ -95,7 +95,7 @@ class PlayerControl : VBox {
 		string cmd = "xmms2 quit";
 		System.Console.WriteLine(cmd);
 		try {
-			System.Diagnostics.Process.Start(cmd);
+			System.Diagnostics.Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
 			}
 		catch(Exception exc) {
 			System.Console.WriteLine(exc.Message);
@@ -106,7 +106,7 @@ class PlayerControl : VBox {
 		string cmd = "xmms2 clear";
 		System.Console.WriteLine(cmd);
 		try {
-			System.Diagnostics.Process.Start(cmd);
+			System.Diagnostics.Process.Start("xmms2", cmd.Substring("xmms2 ".Length));
 			}
 		catch(Exception exc) {
 			System.Console.WriteLine(exc.Message);

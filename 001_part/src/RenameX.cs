@@ -56,9 +56,9 @@ class RenameX{
     string ret = "";
 
     if (this.folder){
-      // The replace works on the whole path, so occurrences in parent folder names change the
-      // target too.
-      string name2 = path.Replace(this.replace, this.with);
+      // Only the folder's own name is replaced, so parent folders stay as they are.
+      string name  = Path.GetFileName(path);
+      string name2 = path.Substring(0, path.Length - name.Length) + name.Replace(this.replace, this.with);
 
       if (path != name2){
         LogAdd(path, name2);

@@ -110,7 +110,7 @@ SyreTro.
 new 
 SyreTro.
   MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
-        "update" + Save() + " WHERE id="+ id);
+        "update" + Save() + " WHERE id="+ id).Close();
     return "";
   }
 

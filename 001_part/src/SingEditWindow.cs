@@ -120,7 +120,7 @@ internal class SingEditWindow : Fenster
 		}
 		// Runs only after a successful move; the row is found by its new path, which RenameSing
 		// has already written back.
-		new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user, "UPDATE sing SET album_id=" + albumId + " WHERE path=\"" + MySql.Data.MySqlClient.MySqlHelper.EscapeString(newPath) + "\""); 
+		new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user, "UPDATE sing SET album_id=" + albumId + " WHERE path=\"" + MySql.Data.MySqlClient.MySqlHelper.EscapeString(newPath) + "\"").Close();
 	}
 
 	private void Rename_Clicked(Object o, EventArgs args)
@@ -176,7 +176,7 @@ internal class SingEditWindow : Fenster
 
 	private void Update()
 	{
-		Sing song = new Sing();
+		Sing song = new Sing(path.Text);
 		song.Create(path.Text);
 		string filename = System.IO.Path.GetFileName(song.path);
 		file.Text = filename;

@@ -19,7 +19,7 @@ class SysInfo{
   /// </summary>
   internal static string IniFile(string name){
     string file = Var.strPathDat +"/"+ name + ((!Unix) ? "win" : "lin") +".txt";
-      PathTreatment(file);
+    file = PathTreatment(file);
     return file;
   }
 

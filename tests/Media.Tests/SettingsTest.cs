@@ -71,6 +71,9 @@ public class SettingsTest : FymTest {
 		Assert.Equal(new string[] { Fym.Music + "/Rock", "# " + Fym.Music + "/Jazz" }, File.ReadAllLines(list));
 		Button(df, "Load list").Click();
 		Assert.False(Fym.Find<Gtk.CheckButton>(df).Find(c => c.Label == Fym.Music + "/Jazz").Active);
+		DatabaseForm opened = Open<DatabaseForm>();
+		Assert.False(Fym.Find<Gtk.CheckButton>(opened).Find(c => c.Label == Fym.Music + "/Jazz").Active);
+		opened.Destroy();
 		Fym.When<Gtk.FileChooserDialog>(d => Fym.Choose(d, Fym.AlbumJazz));
 		Button(df, "Add folder").Click();
 		Assert.True(Fym.Find<Gtk.CheckButton>(df).Find(c => c.Label == Fym.AlbumJazz).Active);
@@ -99,11 +102,15 @@ public class SettingsTest : FymTest {
 	public void SongEditRenamesTheFileAndItsRow() {
 		Fym.Fresh();
 		Gui.gui.sc.ntrSearch.Text = "";
+		string id = "" + MySql3.Id(Mvar.db, Mvar.pw, Mvar.server, Mvar.user, "sing", "path", Fym.AlbumA + "/02 Song_2.mp3");
+		bool idShown = false;
 		Fym.When<SingEditWindow>(w => {
+			idShown = Fym.Find<Gtk.Entry>(w).Exists(e => e.Text == id);
 			Fym.Find<Gtk.Entry>(w).Find(e => e.Text == "02 Song_2.mp3").Text = "02 Other.mp3";
 			Button(w, "_rename and exit").Click();
 		});
 		ProcessStart.Execute(ProcessStart.Actions.edit, Fym.AlbumA + "/02 Song_2.mp3");
+		Assert.True(idShown);
 		Assert.True(File.Exists(Fym.AlbumA + "/02 Other.mp3"));
 		Assert.Equal(1, Fym.Count("SELECT id FROM sing WHERE size=2000 AND path='" + Fym.AlbumA + "/02 Other.mp3'"));
 	}

@@ -3,8 +3,10 @@ using SyreTro;
 using Xunit;
 
 public class StartTest : FymTest {
-	[Fact]
-	public void TextPromptAnswersHelpAndEndsOnQuit() {
+	/// <summary>
+	/// Runs the program with the given input and returns its output once it ended cleanly.
+	/// </summary>
+	static string Run(string input) {
 		ProcessStartInfo si = new ProcessStartInfo("mono", "\"" + System.AppDomain.CurrentDomain.BaseDirectory + "/FindYourMedia.exe\"");
 		si.WorkingDirectory = Fym.Dir;
 		si.UseShellExecute = false;
@@ -12,14 +14,23 @@ public class StartTest : FymTest {
 		si.RedirectStandardOutput = true;
 		si.RedirectStandardError = true;
 		Process p = Process.Start(si);
-		p.StandardInput.Write("h\nc\nq\n");
+		p.StandardInput.Write(input);
 		p.StandardInput.Close();
 		string output = p.StandardOutput.ReadToEnd();
 		Assert.True(p.WaitForExit(30000));
 		Assert.Equal("", p.StandardError.ReadToEnd());
 		Assert.Equal(0, p.ExitCode);
+		return output;
+	}
+
+	[Fact]
+	public void TextPromptAnswersHelpAndEndsOnQuitOrAtTheEndOfInput() {
+		string output = Run("h\nc\nq\n");
 		Assert.Contains("h = help", output);
 		Assert.Contains("q = quit", output);
+		Assert.Contains("h = help", Run("h\n"));
+		// Statements such as those of cdb leave no connection open for the end of the program.
+		Assert.Contains("cdb\tcreate database", Run("db\ncdb\nq\nq\n"));
 	}
 
 	[Fact]

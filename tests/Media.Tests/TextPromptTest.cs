@@ -53,13 +53,14 @@ public class TextPromptTest : FymTest {
 
 	[Fact]
 	public void XRenameReplacesTheTextInFolderFileAndSubfolderNames() {
-		string dir = Fym.Dir + "/x old";
+		// The parent's name holds the text too and stays as it is.
+		string dir = Fym.Dir + "/old/x old";
 		Directory.CreateDirectory(dir + "/sub old");
 		File.WriteAllText(dir + "/a old.mp3", "");
 		File.WriteAllText(dir + "/sub old/b_old.txt", "");
 		string output = Fym.Prompt("x \"" + dir + "\" old \"new\"", "");
-		Assert.True(File.Exists(Fym.Dir + "/x new/a new.mp3"));
-		Assert.True(File.Exists(Fym.Dir + "/x new/sub new/b_new.txt"));
+		Assert.True(File.Exists(Fym.Dir + "/old/x new/a new.mp3"));
+		Assert.True(File.Exists(Fym.Dir + "/old/x new/sub new/b_new.txt"));
 		Assert.False(Directory.Exists(dir));
 		Assert.Contains("temp.txt", output);
 	}
