@@ -898,7 +898,7 @@ namespace SyreTro
 			return "\"" + (arg ?? "").Replace ("\"", "\\\"") + "\"";
 		}
 
-		public void ExecuteFile (string mysql, string mysql_exe, string mysql_user)
+		public void ExecuteFile (string mysql_pw, string mysql_exe, string mysql_user)
 		{
 			DateTime start = System.DateTime.Now;
 
@@ -908,7 +908,7 @@ namespace SyreTro
 				// Each argument is quoted so that spaces in the user, password or file path stay
 				// inside one argument; the file must be closed with CloseFile first so its
 				// contents are flushed.
-				string args = "-s " + Quote ("-u" + mysql_user) + " " + Quote ("-p" + mysql) + " -Dmv " + Quote ("-eSOURCE " + this.file);
+				string args = "-s " + Quote ("-u" + mysql_user) + " " + Quote ("-p" + mysql_pw) + " -Dmv " + Quote ("-eSOURCE " + this.file);
 				// This string is only for display and masks the password; the real arguments are
 				// in args.
 				string cmd = mysql_exe + " -s -u" + mysql_user + " -p*** -Dmv -e\"SOURCE " + this.file + "\"";
