@@ -345,7 +345,7 @@ internal class SearchControl : VBox
 
 	private void Random_Clicked(Object o, EventArgs args)
 	{
-		Gui.gui.cw();
+		Gui.gui.CursorWait();
 		int lim = Limit;
 		// No entry in limits is 0, so this fallback to 25 does not trigger with the current table.
 		if (lim == 0)
@@ -366,7 +366,7 @@ internal class SearchControl : VBox
 		{
 			rnd = new Rnd(album.Active, !play.Active, lim);
 		}
-		Gui.gui.cc();
+		Gui.gui.CursorClear();
 		if (rnd.alPath.Count > 0)
 		{
 			// Album or filtered random lists go through the two-argument overload; an unfiltered

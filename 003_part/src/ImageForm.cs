@@ -258,7 +258,7 @@ class ImageForm : Fenster {
 
 		if (!DialogForm.YesNo(this,"Proceed?",txt)) return false;
 		DateTime begin=DateTime.Now;
-		cw();
+		CursorWait();
 		bCanceled=false;
 		AddBox("Image from "+ begin.ToShortDateString()+String.Format(" at {0:D2}:{1:D2}:{2:D2}",begin.Hour,begin.Minute,begin.Second));
 		AddBox("Creating the image (phase 1): Deleting old folders and files");
@@ -281,7 +281,7 @@ class ImageForm : Fenster {
 		);
 		// Set after finishing so that closing the window no longer warns about a running job.
 		bCanceled=true;
-		cc();
+		CursorClear();
 		return true;
 	}
 
@@ -357,7 +357,7 @@ class ImageForm : Fenster {
 	}
 
 	public void Start() {
-		cw();
+		CursorWait();
 		bCanceled=false;
 		DateTime begin=DateTime.Now;
 		sizeSorter=new SizeSorter();
@@ -415,7 +415,7 @@ class ImageForm : Fenster {
 			+String.Format(" (duration: {0:D2}:{1:D2}:{2:D2})",span.Hours,span.Minutes,span.Seconds)
 		);
 		bCanceled=true;
-		cc();
+		CursorClear();
 		ShowInfos();
 		sizeSorter.Show();
 	}

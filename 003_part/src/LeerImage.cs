@@ -14,10 +14,10 @@ internal class LeerImage {
 	public LeerImage(Explorer explorer1, Explorer explorer2) {
 		this.explorer1=explorer1;
 		this.explorer2=explorer2;
-		MainForm.mf.cw();
+		MainForm.mf.CursorWait();
 		if (!CreateMainFolder()) return;
 		if (!Copy()) return;
-		MainForm.mf.cc();
+		MainForm.mf.CursorClear();
 		MainForm.mf.Message("Leeres Image von "+explorer1.Folder+" erfolgreich nach "+explorer2.Folder+Path.DirectorySeparatorChar+strMainFolder+" erstellt.");
 	}
 

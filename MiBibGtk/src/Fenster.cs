@@ -20,14 +20,14 @@ namespace MiBibGtk
 			} catch {}
 		}
 		
-		public void cc() {
+		public void CursorClear() {
 			System.Console.WriteLine("CursorOff");
 			this.GdkWindow.Cursor=null;
 			// Sync pushes the cursor change to the display at once, so it shows even before the
 			// main loop runs again.
 			Display.Sync();
 		}
-		public void cw() {
+		public void CursorWait() {
 			System.Console.WriteLine("CursorOn");
 			this.GdkWindow.Cursor=new Cursor (Gdk.CursorType.Watch);
 			Display.Sync();
