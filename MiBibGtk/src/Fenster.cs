@@ -36,10 +36,9 @@ namespace MiBibGtk
 		
 		public string AppearanceFromFile(string file) {
 			saveOnExit=file;
-			String ret="";
 			// Remembered for This_Delete, which saves the window geometry back to this file.
 			im=new SyreTro.IniMini(saveOnExit);
-			ret+=im.Load();
+			im.Load();
 			try {
 				// Expects values 0 to 3 as x, y, width and height; a short list or non-numbers
 				// return the exception message instead of throwing.
