@@ -51,12 +51,3 @@ class SizeSorter
 		Process.Start("xdg-open", file);
 		}
 	}
-
-
-class Var
-	{
-	internal static int height = 640;
-	internal static string icon = @"fym.ico";
-	internal static uint padding = 5;
-	internal static int width = 800;
-	}
