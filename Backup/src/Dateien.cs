@@ -8,7 +8,7 @@ class Dateien {
 	/// <summary>
 	/// Aktualisiert die Datei, falls die eine neuere Version existert.
 	/// </summary>
-	public static bool aAktualisieren(string strFileName, string strPathSource, string strPathDestination) {
+	public static bool Aktualisieren(string strFileName, string strPathSource, string strPathDestination) {
 		// With no copy at the target yet there is nothing to compare, so the file is copied
 		// directly.
 		if (!File.Exists(strPathDestination+strFileName)) {
