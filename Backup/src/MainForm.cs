@@ -50,7 +50,7 @@ class MainForm : Fenster
 		if(b.Name == "Start")
 			{ Message(MessageType.Warning, "This function should be checked in detail first."); return; }
 		if(b.Name == "Test")
-			{ ImageForm imax = new ImageForm(b.Name == "Test", explorer1, explorer2); imax.Show(); if(imax.bOk) imax.Start(); return; }
+			{ ImageForm imageForm = new ImageForm(b.Name == "Test", explorer1, explorer2); imageForm.Show(); if(imageForm.bOk) imageForm.Start(); return; }
 
 		Message(MessageType.Warning, "Do not know what to do with button.Name '" + 
 				b.Name + "' in MainForm.Start_Click.");
@@ -64,17 +64,17 @@ class MainForm : Fenster
 		VBox vbox = new VBox();
 		box.PackStart(vbox, false,false, Var.padding);
 		box.PackStart(explorer2, true, true, 0);
-		Button backup = new Button("Empty image");
-		backup.Clicked += Start_Click;
-		backup.Name = "Leer";
-		vbox.PackStart(backup, false, false, Var.padding);
-		Button backupText = new Button("Real image");
-		backupText.Clicked += Start_Click;
-		backupText.Name = "Start";
-		vbox.PackStart(backupText, false, false, Var.padding);
-		Button backupTest = new Button("Check");
-		backupTest.Clicked += Start_Click;
-		backupTest.Name = "Test";
-		vbox.PackStart(backupTest, false, false, Var.padding);
+		Button emptyImage = new Button("Empty image");
+		emptyImage.Clicked += Start_Click;
+		emptyImage.Name = "Leer";
+		vbox.PackStart(emptyImage, false, false, Var.padding);
+		Button realImage = new Button("Real image");
+		realImage.Clicked += Start_Click;
+		realImage.Name = "Start";
+		vbox.PackStart(realImage, false, false, Var.padding);
+		Button check = new Button("Check");
+		check.Clicked += Start_Click;
+		check.Name = "Test";
+		vbox.PackStart(check, false, false, Var.padding);
 		}
 	}
