@@ -14,7 +14,7 @@ class ImageForm : Fenster {
 	private ArrayList arrayListDeleteFile=new ArrayList();
 	private ArrayList arrayListDeleteFolder=new ArrayList();
 	private ArrayList arrayListError=new ArrayList();
-	private CheckButton checkBox=new CheckButton();
+	private CheckButton checkBoxSupervision=new CheckButton();
 	private Label superviseAction=new Label();
 	private bool check;
 	private bool bCanceled;
@@ -53,7 +53,7 @@ class ImageForm : Fenster {
 	/// ticked.
 	/// </summary>
 	private void Add(string str) {
-		if (checkBox.Active) {
+		if (checkBoxSupervision.Active) {
 			superviseAction.Text=str;
 			ShowAll();
 		}
@@ -399,7 +399,7 @@ class ImageForm : Fenster {
 		}
 		if (arrayListCopyMainFolder.Count!=0) {
 			foreach (object o in arrayListCopyMainFolder) {
-				Add("ATTENTION: The main folder \""+(string)o+"\" does not exist yet and would be copied entirely.");
+				Add("ATTENTION: The main folder \""+o+"\" does not exist yet and would be copied entirely.");
 			}
 			Add("");
 		}
@@ -454,9 +454,9 @@ class ImageForm : Fenster {
 		cancel.Clicked+=new EventHandler(Button_Click);
 		cancel.Name="Cancel";
 		cnt1.PackStart(cancel, false, false, Var.padding);
-		checkBox.Active=true;
-		checkBox.Label="Supervision";
-		cnt1.PackStart(checkBox, false, false, Var.padding);
+		checkBoxSupervision.Active=true;
+		checkBoxSupervision.Label="Supervision";
+		cnt1.PackStart(checkBoxSupervision, false, false, Var.padding);
 		main.PackStart(superviseAction, false, false, Var.padding);
 	}
 
