@@ -12,7 +12,7 @@ static class Helper {
 	internal static string Root {
 		get {
 			string d = AppDomain.CurrentDomain.BaseDirectory;
-			while (!Directory.Exists(Path.Combine(d, "001_part")))
+			while (!Directory.Exists(Path.Combine(d, "FindYourMedia")))
 				d = Path.GetDirectoryName(d);
 			return d;
 		}
@@ -29,7 +29,7 @@ static class Helper {
 	/// </summary>
 	internal static string[] Db() {
 		Environment.SetEnvironmentVariable("PATH", Path.Combine(Root, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH"));
-		Ini.Init(Path.Combine(Root, "001_part/fymdat/inilin.txt"));
+		Ini.Init(Path.Combine(Root, "FindYourMedia/fymdat/inilin.txt"));
 		return new string[] { Ini.GetString("MySQL-Server"), Ini.GetString("MySQL-User"), Ini.GetString("MySQL") };
 	}
 }

@@ -27,12 +27,12 @@ static class Fym {
 
 	static Fym() {
 		Root = AppDomain.CurrentDomain.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(Root, "001_part")))
+		while (!Directory.Exists(Path.Combine(Root, "FindYourMedia")))
 			Root = Path.GetDirectoryName(Root);
 		Dir = Path.Combine(Path.GetTempPath(), "fym-test-" + Guid.NewGuid().ToString("N"));
 		Music = Dir + "/music";
 		Log = Dir + "/calls.log";
-		Copy(Root + "/001_part/fymdat", Dir + "/fymdat");
+		Copy(Root + "/FindYourMedia/fymdat", Dir + "/fymdat");
 		string ini = Dir + "/fymdat/inilin.txt";
 		File.WriteAllText(ini, File.ReadAllText(ini).Replace("MySQL-Database=fym", "MySQL-Database=fym_test")
 			.Replace("StartWithGui=1", "StartWithGui=0").Replace("UseBetaFeatures=0", "UseBetaFeatures=1")

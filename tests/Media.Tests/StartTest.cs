@@ -48,7 +48,7 @@ public class StartTest : FymTest {
 
 	[Fact]
 	public void ShippedIniIsRead() {
-		string file = Fym.Root + "/001_part/fymdat/inilin.txt";
+		string file = Fym.Root + "/FindYourMedia/fymdat/inilin.txt";
 		try {
 			Assert.Equal("", Ini.Init(file));
 			Assert.True(Ini.GetBool("StartWithGui"));
