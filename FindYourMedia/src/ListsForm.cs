@@ -13,12 +13,12 @@ class ListsForm : Fenster {
 	/// These labels double as button names, so Button_Clicked dispatches by comparing against them;
 	/// changing one text changes which branch matches.
 	/// </summary>
-	string albums     = "Liste aller Alben";
-	string cover1     = "fehlende Cover (relevante)";
-	string cover2     = "fehlende Cover (alle)";
-	string cover3     = "fehlende Cover (zufalls-relevante)";
-	string SameSize   = "gleiche Größe";
-	string sings      = "Liste aller Titel";
+	string albums         = "Liste aller Alben";
+	string coversRelevant = "fehlende Cover (relevante)";
+	string coversAll      = "fehlende Cover (alle)";
+	string coversRandom   = "fehlende Cover (zufalls-relevante)";
+	string sameSize       = "gleiche Größe";
+	string sings          = "Liste aller Titel";
 
 	private ListsForm() : base(ListsForm.title, Var.icon) {
 		SetDefaultSize(600, 480);
@@ -49,13 +49,13 @@ class ListsForm : Fenster {
 			Lists.Albums(false);
 		else if(b.Name == DatabaseForm.title)
 			DatabaseForm.Start();
-		else if(b.Name == cover1)
+		else if(b.Name == coversRelevant)
 			Lists.CoversMissingShow("relevant");
-		else if(b.Name == cover2)
+		else if(b.Name == coversAll)
 			Lists.CoversMissingShow("all");
-		else if(b.Name == cover3)
+		else if(b.Name == coversRandom)
 			Lists.CoversMissingShow("random");
-		else if(b.Name == SameSize)
+		else if(b.Name == sameSize)
 			Lists.SameSize();
 		else if(b.Name == sings)
 			Lists.Albums(true);
@@ -69,9 +69,9 @@ class ListsForm : Fenster {
 		Add(cnt);
 		AddButton(albums);
 		AddButton(sings);
-		AddButton(cover1);
-		AddButton(cover2);
-		AddButton(cover3);
-		AddButton(SameSize);
+		AddButton(coversRelevant);
+		AddButton(coversAll);
+		AddButton(coversRandom);
+		AddButton(sameSize);
 		}
 	}

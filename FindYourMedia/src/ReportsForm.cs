@@ -10,11 +10,11 @@ class ReportsForm : MiBibGtk.Fenster {
 
 	static internal string title = "Reports";
 
-	string	q01 = "Verzeichnisse";
-	string	q02 = "Sings";
-	string	q03 = "Sings RND";
-	string	q04 = "Albums";
-	string	q05 = "Albums RND";
+	string	dirs = "Verzeichnisse";
+	string	sings = "Sings";
+	string	singsRnd = "Sings RND";
+	string	albums = "Albums";
+	string	albumsRnd = "Albums RND";
 
 	ReportsForm() : base(ReportsForm.title, Var.icon) {
 		this.Init();
@@ -33,31 +33,31 @@ class ReportsForm : MiBibGtk.Fenster {
 		string[] headers;
 		string query;
 		string[] types;
-		if(b.Name == this.q01) {
+		if(b.Name == this.dirs) {
 			cols    = new string[]{"name","albums","sings","rnd","path"};
 			headers = new string[]{"name","albums","sings","rnd","path"};
 			query = "FROM dir";
 			types = new string[]{"string", "int", "int", "int", "string"};
 			store = new ListStore (typeof (string), typeof (int), typeof (int), typeof (int), typeof (string));
-		} else if(b.Name == this.q02) {
+		} else if(b.Name == this.sings) {
 			cols    = new string[]{"COUNT(id)"};
 			headers = new string[]{"sings"};
 			query = "FROM sing";
 			types = new string[]{"int" };
 			store = new ListStore (typeof (int) );
-		} else if(b.Name == this.q03) {
+		} else if(b.Name == this.singsRnd) {
 			cols    = new string[]{"COUNT(dir_id)"};
 			headers = new string[]{"COUNT(dir_id)"};
 			query = "FROM random_sing";
 			types = new string[]{"int" };
 			store = new ListStore (typeof (int) );
-		} else if(b.Name == this.q04) {
+		} else if(b.Name == this.albums) {
 			cols    = new string[]{"COUNT(id)"};
 			headers = new string[]{"COUNT(id)"};
 			query = "FROM album";
 			types = new string[]{"int" };
 			store = new ListStore (typeof (int) );
-		} else if(b.Name == this.q05) {
+		} else if(b.Name == this.albumsRnd) {
 			cols    = new string[]{"COUNT(dir_id)"};
 			headers = new string[]{"COUNT(dir_id)"};
 			query = "FROM random_album";
@@ -80,29 +80,29 @@ class ReportsForm : MiBibGtk.Fenster {
 
 		Button b;
 
-		b = new Button(this.q01);
+		b = new Button(this.dirs);
 		b.Clicked += new EventHandler(Button_Clicked);
-		b.Name = this.q01;
+		b.Name = this.dirs;
 		vbox.Add(b);
 
-		b = new Button(this.q02);
+		b = new Button(this.sings);
 		b.Clicked += new EventHandler(Button_Clicked);
-		b.Name = this.q02;
+		b.Name = this.sings;
 		vbox.Add(b);
 
-		b = new Button(this.q03);
+		b = new Button(this.singsRnd);
 		b.Clicked += new EventHandler(Button_Clicked);
-		b.Name = this.q03;
+		b.Name = this.singsRnd;
 		vbox.Add(b);
 
-		b = new Button(this.q04);
+		b = new Button(this.albums);
 		b.Clicked += new EventHandler(Button_Clicked);
-		b.Name = this.q04;
+		b.Name = this.albums;
 		vbox.Add(b);
 
-		b = new Button(this.q05);
+		b = new Button(this.albumsRnd);
 		b.Clicked += new EventHandler(Button_Clicked);
-		b.Name = this.q05;
+		b.Name = this.albumsRnd;
 		vbox.Add(b);
 
 		Entry e = new Entry();
