@@ -23,20 +23,20 @@ class Add {
             return "";
         }
         
-        string errSaveLastAlbum = "";
+        string errCreateAlbum = "";
         // The previous album must be flushed before lastAlbum is replaced, or its row would never
         // be queued.
         SaveLastAlbum(ref mca, ref max_ids);
         lastAlbum = new Album();
         foundAudioFilesInAlbum = false;
-        errSaveLastAlbum += lastAlbum.Create(dir, dir_id, ref max_ids);
+        errCreateAlbum += lastAlbum.Create(dir, dir_id, ref max_ids);
         
-        if (errSaveLastAlbum == "") {
+        if (errCreateAlbum == "") {
 // lastDir only advances when the new album was created without error, so the next file of a failed
 // directory retries creation.
 lastDir = dir;
         }
-        return errSaveLastAlbum;
+        return errCreateAlbum;
     }
     static string AddFile(string file, int dir_id, ref MySqlCollArray[] mca, ref int[] max_ids) {
         string strAll = "";

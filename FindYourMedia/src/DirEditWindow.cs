@@ -84,8 +84,8 @@ internal class DirEditWindow: Fenster {
     source = dir + "/" + folder.Text;
     // RenameFolder returns an empty string on success and updates lastPath; on failure the
     // database is left unchanged.
-    string rTrue = RenameFolder(lastPath, source);
-    if (rTrue != "")
+    string error = RenameFolder(lastPath, source);
+    if (error != "")
       return;
     
     // Points the album row at the directory id of its new location; the path is escaped before
@@ -113,14 +113,14 @@ internal class DirEditWindow: Fenster {
   /// refreshed from the new path.
   /// </summary>
   private string RenameFolder(string source, string dest) {
-    string rTrue = Rename.Folder(source, dest);
-    if (rTrue != "")
-      Message(MessageType.Error, rTrue);
+    string error = Rename.Folder(source, dest);
+    if (error != "")
+      Message(MessageType.Error, error);
     else {
       lastPath = dest;
       Update();
     }
-    return rTrue;
+    return error;
   }
 
   /// <summary>

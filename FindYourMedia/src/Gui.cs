@@ -180,9 +180,9 @@ class Gui : MiBibGtk.Fenster
 
 		//View
 		Menu mnuView = new Menu();
-		MenuItem View = new MenuItem("_View");
-		View.Submenu = mnuView;
-		mb.Append(View);
+		MenuItem mnuMView = new MenuItem("_View");
+		mnuMView.Submenu = mnuView;
+		mb.Append(mnuMView);
 
 			MenuItem mnuFullscreen = new ImageMenuItem(Stock.Fullscreen, ag);
 			 mnuFullscreen.AddAccelerator("activate", ag, new AccelKey(Gdk.Key.F11, 0, AccelFlags.Visible));
@@ -194,9 +194,9 @@ class Gui : MiBibGtk.Fenster
 
 		//Settings
 		Menu mnuSettings = new Menu();
-		MenuItem mnuMData = new MenuItem("_Settings");
-		 mnuMData.Submenu = mnuSettings;
-		mb.Append(mnuMData);
+		MenuItem mnuMSettings = new MenuItem("_Settings");
+		 mnuMSettings.Submenu = mnuSettings;
+		mb.Append(mnuMSettings);
 
 			MenuItem mnuDatabase = new MenuItem(DatabaseForm.title);
 			mnuDatabase.Activated += new EventHandler (OnMenuDatabase);
@@ -215,21 +215,21 @@ class Gui : MiBibGtk.Fenster
 			mnuSettings.Append(mnuReports);
 
 		//Player
-		Menu Player = new Menu();
-		MenuItem mnuPlayer = new MenuItem("_Player");
-		 mnuPlayer.Submenu = Player;
-		mb.Append(mnuPlayer);
+		Menu mnuPlayer = new Menu();
+		MenuItem mnuMPlayer = new MenuItem("_Player");
+		 mnuMPlayer.Submenu = mnuPlayer;
+		mb.Append(mnuMPlayer);
 			MenuItem mnuHome = new ImageMenuItem(Stock.Home, ag);
 			 mnuHome.AddAccelerator("activate", ag, new AccelKey(Gdk.Key.Home, Gdk.ModifierType.Mod1Mask, AccelFlags.Visible));
 			 mnuHome.Activated += new EventHandler (OnMenuHome);
-			Player.Append(mnuHome);
+			mnuPlayer.Append(mnuHome);
 			MenuItem mnuMediaPlay = new ImageMenuItem(di.play[3], ag);
 			 mnuMediaPlay.Activated += new EventHandler (OnMenuMediaPlay);
-			Player.Append(mnuMediaPlay);
+			mnuPlayer.Append(mnuMediaPlay);
 			MenuItem mnuMediaPause = new ImageMenuItem(di.playpause[3], ag);
 			 mnuMediaPause.AddAccelerator("activate", ag, new AccelKey(Gdk.Key.Pause, 0, AccelFlags.Visible));
 			 mnuMediaPause.Activated += new EventHandler (OnMenuMediaPause);
-			Player.Append(mnuMediaPause);
+			mnuPlayer.Append(mnuMediaPause);
 
 
 		//Help

@@ -228,9 +228,9 @@ class PlayerControl : VBox {
 			b.Clicked += new EventHandler(Test6);
 			vbox.Add(b);
 			SystemTrayStatusIcon_Init();
-			Gtk.Button butt = new Gtk.Button("Test X");
-			vbox.Add(butt);
-			butt.ButtonPressEvent += new ButtonPressEventHandler(OnLabelButtonPressEvent);
+			Gtk.Button button = new Gtk.Button("Test X");
+			vbox.Add(button);
+			button.ButtonPressEvent += new ButtonPressEventHandler(OnLabelButtonPressEvent);
 			// Labels
 			testLabel = new Label[testLabels];
 			for(int i = 0; i < testLabels; i++) {

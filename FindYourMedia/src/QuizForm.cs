@@ -129,16 +129,16 @@ class QuizForm : Fenster
 		ehButton_Clicked = new EventHandler(this.Button_Clicked);
 		Add(cnt);
 
-		HBox vbox = new HBox(false, 0);
-		cnt.PackStart(vbox, false, false, 0);
-		AddButton(ref vbox, -1, di.all[2], true);
-		AddButton(ref vbox, -1, di.play[2], true);
-		AddButton(ref vbox, -1, di.enq[2], true);
+		HBox hbox = new HBox(false, 0);
+		cnt.PackStart(hbox, false, false, 0);
+		AddButton(ref hbox, -1, di.all[2], true);
+		AddButton(ref hbox, -1, di.play[2], true);
+		AddButton(ref hbox, -1, di.enq[2], true);
 
 		buttonShow = new ToggleButton(di.show[2]);
 		buttonShow.Clicked += new EventHandler(this.Show_Clicked);
 		buttonShow.WidthRequest = buttonWidth;
-		vbox.Add(buttonShow);
+		hbox.Add(buttonShow);
 
 		scrolledWindow = new ScrolledWindow();
 		cnt.PackStart(scrolledWindow, true, true, 0);

@@ -38,8 +38,8 @@ class RenameX{
 
   private string Files(string path){
     string ret = "";
-    ArrayList fia = InOut.DirectoryFilesSorted(path);
-    foreach (string str in fia){
+    ArrayList alFiles = InOut.DirectoryFilesSorted(path);
+    foreach (string str in alFiles){
       string name = Path.GetFileName(str);
 
       // Every occurrence of the text in the name is replaced; unchanged names are skipped.
@@ -77,8 +77,8 @@ class RenameX{
     }
 
     if (this.subfolder){
-      ArrayList fia = InOut.DirectoryFoldersSorted(false, path);
-      foreach (string subname in fia){
+      ArrayList alFolders = InOut.DirectoryFoldersSorted(false, path);
+      foreach (string subname in alFolders){
         ret += Folder(subname);
       }
     }
