@@ -66,7 +66,7 @@ class Database {
         m.Close();
         return true;
     }
-    static TimeSpan MySqlCollExecuteFile() {
+    static TimeSpan MySqlCollExecute() {
         TimeSpan ts = new TimeSpan();
         for (int i = 0; i < mca.Length; i++) {
             mca[i].Execute(Ini.GetString("MySQL-Database"), Ini.GetString("MySQL"),
@@ -256,7 +256,7 @@ class Database {
             }
             err += Add.MainDir(s, ref Database.mca, ref maxs);
         }
-        TimeSpan t2 = Database.MySqlCollExecuteFile();
+        TimeSpan t2 = Database.MySqlCollExecute();
         System.Console.WriteLine("\n-----\nREADY\n-----\n");
         int albums = 0;
         int dirs = 0;

@@ -164,7 +164,7 @@ internal class FolderImages: VBox {
     if (path == lastPath)
       return;
     
-    UpdatePigs(path);
+    UpdatePictures(path);
     ShowAll();
     
     lastPath = path;
@@ -172,7 +172,7 @@ internal class FolderImages: VBox {
     menu.ShowAll();
   }
 
-  private void UpdatePigs(string path) {
+  private void UpdatePictures(string path) {
     CreateContainer();
 
     string[] files;
@@ -186,24 +186,24 @@ internal class FolderImages: VBox {
     
     ArrayList al = Sort(path, files);
     
-    ArrayList pigs = new ArrayList();
+    ArrayList pictures = new ArrayList();
     int i = 0;
     int lim = Gui.gui.sc.Limit;
     foreach (string file in al) {
       ImageButton ib = new ImageButton(
         false, true, i++ < lim, max, max, file
       );
-      pigs.Add(ib);
+      pictures.Add(ib);
     }
     
     // The table gets one row per image in the single column; with no images it still asks for zero
     // rows.
-    CreateTable((uint)pigs.Count);
+    CreateTable((uint)pictures.Count);
     
     uint l = 0; uint m = 0;
-    for (i = 0; i < pigs.Count; i++)
+    for (i = 0; i < pictures.Count; i++)
       tbl.Attach(
-        (ImageButton)pigs[i],
+        (ImageButton)pictures[i],
         0, 1, (uint)i, (uint)(i + 1),
         ao, ao, l, m
       );

@@ -70,7 +70,7 @@ class ProcessStart{
   internal static void  ExecuteFile(string program, string path){
     try{
       path = SysInfo.PathTreatment(path);
-      path = PathTreatment(path);
+      path = Quote(path);
 
       // An empty program falls back to the desktop opener; if that is empty too, the path is
       // opened by the system directly.
@@ -112,7 +112,7 @@ class ProcessStart{
     return "";
   }
 
-  private static string PathTreatment(string path)
+  private static string Quote(string path)
   {
       char c = '"';
       return c + path + c;
