@@ -289,7 +289,7 @@ class Database {
         return err;
     }
     static void UpdateFromFile(bool confirm, bool create) {
-        ArrayList directories = InOut.File2ArrayList(SysInfo.IniFile("dir"), true);
+        ArrayList directories = InOut.File2ArrayList(SysInfo.IniFile(SysInfo.DirFilePart), true);
         Database.UpdateFromArrayList(directories, confirm, create);
     }
 }
