@@ -34,7 +34,7 @@ internal class Dir {
             return dir;
         }
         string[]
-            dirs = dir.Split(Char.Parse("/"));
+            dirs = dir.Split('/');
         
         // Example: for "a/b/c/d" and i = -1 the loop runs while i_ < 3, which gives "a" + sep +
         // "b" + sep + "c". The new separators are Path.DirectorySeparatorChar, not '/'.

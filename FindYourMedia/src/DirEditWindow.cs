@@ -150,9 +150,8 @@ internal class DirEditWindow: Fenster {
   private void TableInit() {
     table.BorderWidth = Var.space;
     
-    uint sp = Var.space;
-    table.RowSpacing = sp;
-    table.ColumnSpacing = sp;
+    table.RowSpacing = Var.space;
+    table.ColumnSpacing = Var.space;
     
     bx.Add(table);
     

@@ -55,8 +55,7 @@ internal class Ext {
     }
 
     internal static string Path2Program(string path) {
-        Typen typ = Path2Typ(path);
-        return Typ2Program(typ);
+        return Typ2Program(Path2Typ(path));
     }
 
     private static string Typ2Program(Typen typ) {
@@ -68,8 +67,7 @@ internal class Ext {
     }
 
     internal static Typen Path2Typ(string path) {
-        Typen typ = Path2Type(path);
-        return typ;
+        return Path2Type(path);
     }
 
     /// <summary>
@@ -230,7 +228,7 @@ internal class Ext {
         }
 
         return new Gtk.Image(Var.strPathDat
-                                + "/" + "img" + "/" + file + ".png");
+                                + "/img/" + file + ".png");
     }
 
     /// <summary>

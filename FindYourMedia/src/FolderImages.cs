@@ -200,12 +200,11 @@ internal class FolderImages: VBox {
     // rows.
     CreateTable((uint)pictures.Count);
     
-    uint l = 0; uint m = 0;
     for (i = 0; i < pictures.Count; i++)
       tbl.Attach(
         (ImageButton)pictures[i],
         0, 1, (uint)i, (uint)(i + 1),
-        ao, ao, l, m
+        ao, ao, 0, 0
       );
   }
   

@@ -100,7 +100,7 @@ class Gui : MiBibGtk.Fenster
 		// Runs after rows may have been changed by the random start, so the matched limit follows
 		// the grid really shown.
 		for (int i = 0; i < SearchControl.limits.Length; i++) {
-			if((long) (rows * rows) == SearchControl.limits[i]) {
+			if(rows * rows == SearchControl.limits[i]) {
 				standardLastLimitAlbumCover = i;
 			}
 		}

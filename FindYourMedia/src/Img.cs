@@ -21,8 +21,7 @@ class Img {
 	//primitives
 	internal static Gdk.Pixbuf FitIn(bool cover, string path, int xmax, int ymax) {
 
-		string pixFiles = cover ? Img.Cover(path) : path;
-		return FitIn(pixFiles, xmax, ymax);
+		return FitIn(cover ? Img.Cover(path) : path, xmax, ymax);
 	}
 	/// <summary>
 	/// Scales to xmax wide first, and only when that height exceeds ymax scales to ymax high

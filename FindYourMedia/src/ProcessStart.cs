@@ -15,8 +15,7 @@ class ProcessStart{
   /// Takes the action from the current GUI setting.
   /// </summary>
   internal static void  Execute(string path){
-    Actions action = Gui.gui.sc.Actions;    
-    Execute(action, path);
+    Execute(Gui.gui.sc.Actions, path);
   }
   internal static void  Execute(Actions action, string path){
     Ext.Typen ty = Ext.Path2Typ(path); 

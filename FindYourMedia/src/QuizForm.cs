@@ -118,8 +118,7 @@ class QuizForm : Fenster
 
 
 	private Entry GetEntry() {
-		Entry e = new Entry();
-		return e;
+		return new Entry();
 		}
 
 	private void Init() {

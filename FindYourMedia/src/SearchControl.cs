@@ -228,14 +228,12 @@ internal class SearchControl : VBox
 		Add(box);
 		box = new Gtk.HBox();
 
-		string strType;
 		// types holds the same names in the same order as cbType, so cbType.Active indexes it
 		// directly.
 		foreach(string strTyp in Enum.GetNames(typeof(Ext.Typen)))
 		{
-			strType = strTyp;
 			cbType.AppendText(strTyp);
-			types.Add(strType);
+			types.Add(strTyp);
 		}
 		cbType.Active = 0;
 		box.Add(cbType);
@@ -255,8 +253,7 @@ internal class SearchControl : VBox
 	private void Key_Pressed(object o, Gtk.KeyPressEventArgs args)
 	{
 		uint key = args.Event.KeyValue;
-		// 65472 is the key value the original comment identifies as F3.
-		if (key == 65472)
+		if (key == (uint)Gdk.Key.F3)
 		{
 			// F3
 			Search_Clicked(null, null);
@@ -403,7 +400,7 @@ internal class SearchControl : VBox
 		{
 			// Album search only makes sense for All or audio types; any other type in album mode
 			// falls back to a random pick.
-			if (album.Active && (Type != ((Ext.Typen)Ext.Typen.All).ToString() && Type != ((Ext.Typen)Ext.Typen.audio).ToString()))
+			if (album.Active && (Type != Ext.Typen.All.ToString() && Type != Ext.Typen.audio.ToString()))
 			{
 				isRandom = true;
 			}

@@ -160,9 +160,8 @@ internal class SingEditWindow : Fenster
 	private void TableInit()
 	{
 		table.BorderWidth = Var.space;
-		uint spac = Var.space;
-		table.RowSpacing = spac;
-		table.ColumnSpacing = spac;
+		table.RowSpacing = Var.space;
+		table.ColumnSpacing = Var.space;
 
 		bx.Add(table);
 

@@ -117,10 +117,9 @@ internal class View : VBox
 
 	private void CreateGraphicalTable()
 	{
-		table1 = new Table((uint)rows, (uint)cols, true);
-		uint spac = 0;
-		table1.RowSpacing = spac;
-		table1.ColumnSpacing = spac;
+		table1 = new Table(rows, cols, true);
+		table1.RowSpacing = 0;
+		table1.ColumnSpacing = 0;
 		vbox.Add(table1);
 	}
 
