@@ -22,8 +22,7 @@ class Search{
 
     ArrayList al = new ArrayList();
     System.Console.WriteLine(sw);
-SyreTro.
-  MySql3 m = new SyreTro.MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
+  MySql3 m = new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
         "SELECT path FROM "
       + table + sw
       + " ORDER BY name"

@@ -59,8 +59,7 @@ internal class Sing{
   /// A missing row or failed connection leaves all fields at their defaults and exists false.
   /// </summary>
   private void Load(string column, string cellValue){
-SyreTro.
-  MySql3 m = new SyreTro.MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
+  MySql3 m = new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
         "SELECT album_id,dir_id,id,name,path,rnd,type FROM sing WHERE "
       + column + "=\"" + MySqlHelper.EscapeString(cellValue) + "\"");
 
@@ -107,9 +106,7 @@ SyreTro.
   }
 
   private string SaveUpdate(){
-new 
-SyreTro.
-  MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
+    new MySql3(Mvar.db, Mvar.pw, Mvar.server, Mvar.user,
         "update" + Save() + " WHERE id="+ id).Close();
     return "";
   }
