@@ -155,13 +155,13 @@ class Gui : MiBibGtk.Fenster
 					hboxSearch.PackStart(buttonSearch, false, false, 0);
 
 
-		//rest hbox2
-		VBox hbox2 = new VBox(false, 0);
-		vbox.Add(hbox2);
+		//rest vbox2
+		VBox vbox2 = new VBox(false, 0);
+		vbox.Add(vbox2);
 
 		//Paned
 		HPaned hpanedMain = new HPaned();
-		hbox2.Add(hpanedMain);
+		vbox2.Add(hpanedMain);
 		// The view resizes with the pane and cannot shrink below its request; the control column
 		// keeps its natural width.
 		hpanedMain.Pack1(view, true, false);

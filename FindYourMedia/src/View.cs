@@ -6,8 +6,8 @@ using SyreTro;
 using MiBibGtk;
 
 /// <summary>
-/// Main result area: a cover grid (table1) above a text list (table2) inside a scrolled window that
-/// is rebuilt on every update.
+/// Main result area: a cover grid (tableGraphical) above a text list (tableTextual) inside a
+/// scrolled window that is rebuilt on every update.
 /// </summary>
 internal class View : VBox
 {
@@ -32,8 +32,8 @@ internal class View : VBox
 	private string lastPath = "";
 	internal static VBox cnt = new VBox();
 
-	private Table table1 = new Table(0, 0, false);
-	private Table table2 = new Table(0, 0, false);
+	private Table tableGraphical = new Table(0, 0, false);
+	private Table tableTextual = new Table(0, 0, false);
 	private VBox vbox = new VBox();
 
 	internal View()
@@ -84,7 +84,7 @@ internal class View : VBox
 		for(int i=0; i<max; i++)
 		{
 			ImageButton imgBtn = new ImageButton(true, false, true, xmax, ymax, (string)al[i]);
-			table1.Attach(imgBtn, col, col+1, row, row+1, AttachOptions.Expand, AttachOptions.Expand, 0, 0);
+			tableGraphical.Attach(imgBtn, col, col+1, row, row+1, AttachOptions.Expand, AttachOptions.Expand, 0, 0);
 			if(++col == cols)
 			{
 				col = 0;
@@ -94,8 +94,8 @@ internal class View : VBox
 	}
 
 	/// <summary>
-	/// Replaces the scrolled window and its box wholesale; table1 and table2 must be recreated
-	/// afterwards, since they were packed into the old box.
+	/// Replaces the scrolled window and its box wholesale; tableGraphical and tableTextual must be
+	/// recreated afterwards, since they were packed into the old box.
 	/// </summary>
 	private void CreateContainer(string path)
 	{
@@ -117,16 +117,16 @@ internal class View : VBox
 
 	private void CreateGraphicalTable()
 	{
-		table1 = new Table(rows, cols, true);
-		table1.RowSpacing = 0;
-		table1.ColumnSpacing = 0;
-		vbox.Add(table1);
+		tableGraphical = new Table(rows, cols, true);
+		tableGraphical.RowSpacing = 0;
+		tableGraphical.ColumnSpacing = 0;
+		vbox.Add(tableGraphical);
 	}
 
 	private void CreateTextualTable(uint rows)
 	{
-		table2 = new Table(rows, 1, false);
-		vbox.Add(table2);
+		tableTextual = new Table(rows, 1, false);
+		vbox.Add(tableTextual);
 	}
 
 	internal void Home()
@@ -187,7 +187,7 @@ internal class View : VBox
 		{
 			ib.Name = System.IO.Path.GetDirectoryName(path);
 		}
-		table1.Attach(ib, 0, 1, 0, 1, AttachOptions.Expand, AttachOptions.Expand, 0, 0);
+		tableGraphical.Attach(ib, 0, 1, 0, 1, AttachOptions.Expand, AttachOptions.Expand, 0, 0);
 		ShowAll();
 	}
 
@@ -202,11 +202,11 @@ internal class View : VBox
 		}
 		lastXmax = xmax;
 		lastYmax = ymax;
-		if(null != (object)table1)
+		if(null != (object)tableGraphical)
 		{
-			// Assumes every child of table1 is an ImageButton, which holds because only
+			// Assumes every child of tableGraphical is an ImageButton, which holds because only
 			// ImageButtons are attached to it.
-			foreach(ImageButton i in table1)
+			foreach(ImageButton i in tableGraphical)
 			{
 				i.Update(xmax, ymax);
 			}
@@ -216,7 +216,7 @@ internal class View : VBox
 	private void TableAddTextButton(bool cover, ref uint row, Ext.Typen type, string name, string path)
 	{
 		ButtonPlus b = new ButtonPlus(cover, type, name, path);
-		table2.Attach(b, 0, 1, row, row+1, AttachOptions.Fill, AttachOptions.Shrink, 0, 0);
+		tableTextual.Attach(b, 0, 1, row, row+1, AttachOptions.Fill, AttachOptions.Shrink, 0, 0);
 		row++;
 	}
 
@@ -228,7 +228,7 @@ internal class View : VBox
 	{
 		try
 		{
-			foreach(ImageButton ib in table1)
+			foreach(ImageButton ib in tableGraphical)
 			{
 				ib.Dispose();
 			}
@@ -238,7 +238,7 @@ internal class View : VBox
 		}
 		try
 		{
-			foreach(ButtonPlus b in table2)
+			foreach(ButtonPlus b in tableTextual)
 			{
 				b.Dispose();
 			}
